@@ -1,0 +1,6 @@
+using UnityEngine;
+using UnityStandardAssets.Characters.ThirdPerson;
+
+public class TriggerHitMan : MonoBehaviour {
+
+}
