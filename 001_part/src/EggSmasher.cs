@@ -99,7 +99,7 @@ public class EggSmasher : MonoBehaviour
 					if (main.name=="backButton") 
 					{							
 						clickSound.GetComponent<AudioSource>().Play()	;	
-						main.GetComponent<CustomButton>().ClickDown();					
+						main.GetComponent<CustomButton1>().ClickDown();					
 					}		
 				}
 				// A second ray is cast from the cursor's world point straight down the z axis,
@@ -138,7 +138,7 @@ public class EggSmasher : MonoBehaviour
 					GameObject main = hit.collider.gameObject;					
 					if (main.name=="backButton") 
 					{							
-						main.GetComponent<CustomButton>().ClickUp();	
+						main.GetComponent<CustomButton1>().ClickUp();	
 						BackButtonPressed();
 						return;					
 					}		

@@ -301,14 +301,14 @@ public class ChooseCharacter : MonoBehaviour {
 			if (Physics.Raycast (ray, out hit)) {
 				GameObject obj = hit.collider.gameObject;
 				if (obj.name == "backButton"){
-					obj.GetComponent<CustomButton>().ClickDown();
+					obj.GetComponent<CustomButton1>().ClickDown();
 				}
 			}
 			ray = guiCamera2.ScreenPointToRay (Input.mousePosition);
 			if (Physics.Raycast (ray, out hit)) {
 				GameObject obj = hit.collider.gameObject;
 				if (obj.name == "backButton"){
-					obj.GetComponent<CustomButton>().ClickDown();
+					obj.GetComponent<CustomButton1>().ClickDown();
 				}
 			}
 		}
@@ -318,7 +318,7 @@ public class ChooseCharacter : MonoBehaviour {
 			if (Physics.Raycast (ray, out hit)) {
 				GameObject obj = hit.collider.gameObject;
 				if (obj.name == "backButton"){
-					obj.GetComponent<CustomButton>().ClickUp();
+					obj.GetComponent<CustomButton1>().ClickUp();
 					BackButtonActivated();
 					// Returns after going back, so the same click is not also read as a turntable
 					// move or a selection.
@@ -330,7 +330,7 @@ public class ChooseCharacter : MonoBehaviour {
 			if (Physics.Raycast (ray, out hit)) {
 				GameObject obj = hit.collider.gameObject;
 				if (obj.name == "backButton"){
-					obj.GetComponent<CustomButton>().ClickUp();
+					obj.GetComponent<CustomButton1>().ClickUp();
 					BackButtonActivated();
 					return;
 				}

@@ -380,7 +380,7 @@ public class ChooseRace : MonoBehaviour {
 				GameObject go = hit.collider.gameObject;
 				if (go.name == "backButton") {
 					GetComponent<AudioSource>().PlayOneShot(click);
-					go.GetComponent<CustomButton> ().ClickDown();
+					go.GetComponent<CustomButton1> ().ClickDown();
 				}
 			}
 		}
@@ -405,7 +405,7 @@ public class ChooseRace : MonoBehaviour {
 			if (Physics.Raycast(ray2, out hit)) {
 				GameObject go = hit.collider.gameObject;
 				if (go.name == "backButton") {
-					go.GetComponent<CustomButton> ().ClickUp();
+					go.GetComponent<CustomButton1> ().ClickUp();
 					Transitions.GotoLevel (PREVIOUS_SCREEN);
 					return;
 				}

@@ -26,7 +26,7 @@ public class Disco : MonoBehaviour {
 				// the same button.
 				if(o.name == "backButton") {
 					GetComponent<AudioSource>().PlayOneShot(click);
-					o.GetComponent<CustomButton>().ClickDown();
+					o.GetComponent<CustomButton1>().ClickDown();
 				}
 			}
 		}
@@ -38,7 +38,7 @@ public class Disco : MonoBehaviour {
 			if (Physics.Raycast(ray, out hit)) {
 				GameObject o = hit.collider.gameObject;
 				if(o.name == "backButton") {
-					o.GetComponent<CustomButton>().ClickUp();
+					o.GetComponent<CustomButton1>().ClickUp();
 					Application.LoadLevel("Movies");
 					// Returns straight away so nothing else in this frame runs after the level
 					// load is requested.

@@ -65,7 +65,7 @@ public class Language : MonoBehaviour {
                 GameObject hitObject = hit.collider.gameObject;
                 if (hitObject.name == "backButton") {
                     GetComponent<AudioSource>().PlayOneShot(click);
-                    hitObject.GetComponent<CustomButton>().ClickDown();
+                    hitObject.GetComponent<CustomButton1>().ClickDown();
                 }
             }
         }
@@ -77,7 +77,7 @@ public class Language : MonoBehaviour {
                 if (hitObject.name == "backButton") {
                     // Navigation happens on release over the back button; return skips the Escape
                     // check for this frame.
-                    hitObject.GetComponent<CustomButton>().ClickUp();
+                    hitObject.GetComponent<CustomButton1>().ClickUp();
                     Transitions.GotoLevel("TitleScreen");
                     return;
                 }

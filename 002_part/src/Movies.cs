@@ -205,7 +205,7 @@ public class Movies : MonoBehaviour {
 
 				if (go.name == "backButton") {
 		    		GetComponent<AudioSource>().PlayOneShot(click);
-			    	go.GetComponent<CustomButton>().ClickDown();
+			    	go.GetComponent<CustomButton1>().ClickDown();
 				}
 				if (go.name == "Movie Button") {
 			    	music.GetComponent<AudioSource>().Stop();
@@ -225,8 +225,8 @@ public class Movies : MonoBehaviour {
 		    if (Physics.Raycast(ray, out hit)) {
 			    GameObject go = hit.collider.gameObject;
 				//tell the button to do the selection effect
-				if (go.GetComponent<CustomButton>() != null) {
-					go.GetComponent<CustomButton>().ClickUp();
+				if (go.GetComponent<CustomButton1>() != null) {
+					go.GetComponent<CustomButton1>().ClickUp();
 				}
 				//jump to a new level
 				SelectedButton(go.name);
