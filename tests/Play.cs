@@ -1,0 +1,59 @@
+using System;
+using Steamworks;
+using UnityEngine;
+
+/// <summary>
+/// The host's hands for the tests: a fresh engine for each test, objects built as a scene would
+/// hold them, and a player's keys, buttons and clicks, each held for one frame.
+/// </summary>
+public abstract class SceneTest
+{
+    protected SceneTest()
+    {
+        Host.Reset();
+        SteamStandIn.Reset();
+        SteamManager.ResetForTests();
+        PlayerPrefs.DeleteAll();
+        Debug.output = s => { };
+    }
+
+    /// <summary>An object with the given components, under a parent when one is given.</summary>
+    public static GameObject Make(string name, GameObject parent = null, params Type[] components)
+    {
+        var go = new GameObject(name, components);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    /// <summary>A camera looking along +z from z = -10, tagged main when asked.</summary>
+    public static Camera MakeCamera(string name, bool main = true, bool orthographic = true)
+    {
+        var go = Make(name);
+        go.transform.position = new Vector3(0, 0, -10);
+        if (main) go.tag = "MainCamera";
+        var cam = go.AddComponent<Camera>();
+        cam.orthographic = orthographic;
+        return cam;
+    }
+
+    public static void Frames(int n) { for (int i = 0; i < n; i++) Host.Frame(); }
+
+    public static void Tap(KeyCode key) { Input.SetKey(key, true); Host.Frame(); Input.SetKey(key, false); Host.Frame(); }
+    public static void TapButton(string button) { Input.SetButton(button, true); Host.Frame(); Input.SetButton(button, false); Host.Frame(); }
+
+    /// <summary>Holds an axis for one frame, then lets it go for one.</summary>
+    public static void Push(string axis, float value) { Input.SetAxis(axis, value); Host.Frame(); Input.SetAxis(axis, 0); Host.Frame(); }
+
+    /// <summary>Presses and lets go of a mouse button (and the "Click" and "Fire1" buttons) at a screen point.</summary>
+    public static void Click(Vector3 screen)
+    {
+        Input.SetMousePosition(screen);
+        Input.SetMouseButton(0, true); Input.SetButton("Click", true); Input.SetButton("Fire1", true);
+        Host.Frame();
+        Input.SetMouseButton(0, false); Input.SetButton("Click", false); Input.SetButton("Fire1", false);
+        Host.Frame();
+    }
+
+    /// <summary>Clicks where the camera sees the object.</summary>
+    public static void ClickOn(GameObject target, Camera cam) { Click(cam.WorldToScreenPoint(target.transform.position)); }
+}
