@@ -102,7 +102,7 @@ public class Crowning : MonoBehaviour {
 			// by the same factor so the animal stays framed.
 			yourAnimal.transform.localScale = Vector3.one * (1 + delta * 5);
 		    Vector3 P = yourAnimal.transform.position;
-			P = new Vector3(P.x,0.2f,P.y);
+			P = new Vector3(P.x,0.2f,P.z);
 			mainCamera.transform.position = P + (startCameraPosition - P) * (1 + delta*5);
 			if (Time.time - startTimeOfLevel > timeOfGrowing) {
 				GetComponents<AudioSource>()[1].Play();
