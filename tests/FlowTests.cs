@@ -33,7 +33,7 @@ public class FlowTests : SceneTest
             cc = Make("Chooser", null, typeof(AudioSource)).AddComponent<ChooseCharacter>();
             cc.click = new AudioClip("click", .1f);
             cc.squarks = Enumerable.Range(0, 6).Select(i => new AudioClip("squark" + i, .5f)).ToArray();
-            cc.numbers = new[] { new Texture2D(1, 1), new Texture2D(1, 1) };
+            cc.numbers = Enumerable.Range(0, 6).Select(i => new Texture2D(1, 1)).ToArray();
             cc.downArrow = new Texture2D(1, 1);
             cc.titleText = Make("Title", null, typeof(TextMesh));
             cc.origin = Make("origin"); cc.origin2 = Make("origin2"); cc.origin2.SetActive(false);
@@ -260,5 +260,61 @@ public class FlowTests : SceneTest
         Assert.Equal(new Vector3(0, .66f, 0), score.players[Globals.RHINO].transform.position);  // in the giraffe's place, standing
         Host.Run(1f);
         Assert.Equal("ChooseRace", Host.sceneName);
+    }
+
+    // ---------------------------------------------------------------- the rules they rest on
+
+    [Fact]
+    public void TurningWrapsRoundAndSkipsTheAnimalsOthersLocked()
+    {
+        Globals.numberOfPlayers = 3;  // two more players on other devices
+        Globals.playerToAnimal[0] = Globals.GIRAFFE;
+        Open("ChooseCharacter");
+        cc.RequestCharacter(1, Globals.ELEPHANT);  // slot 5
+        Assert.True(cc.bubbles[5].activeSelf);
+        Stick("Horizontal", -1);  // from slot 0 round past 5
+        Assert.Equal(Globals.LION, Globals.playerToAnimal[0]);
+        cc.RequestCharacter(2, Globals.LION);  // taken from under the player: on past 5 to 0
+        Assert.Equal(Globals.GIRAFFE, Globals.playerToAnimal[0]);
+        Assert.Equal("ChooseCharacter", Host.sceneName);
+    }
+
+    [Fact]
+    public void FirstClaimWinsASecondIsRefusedAndAllLockedGoOn()
+    {
+        Globals.numberOfPlayers = 2;
+        Globals.playerToAnimal[0] = Globals.ZEBRA;
+        Open("ChooseCharacter");
+        TapButton("Jump");
+        Stick("Horizontal", 1);  // locked in: no more turning
+        Assert.Equal(Globals.ZEBRA, Globals.playerToAnimal[0]);
+        cc.RequestCharacter(1, Globals.ZEBRA);  // the other player's claim comes second
+        Frames(1);
+        Assert.Equal(0, Globals.animalToPlayer[Globals.ZEBRA]);
+        Assert.Equal("ChooseCharacter", Host.sceneName);
+        cc.RequestCharacter(1, Globals.HIPPO);
+        Frames(1);
+        Assert.Equal("ChooseType", Host.sceneName);
+        Assert.Equal(Globals.ZEBRA, MainGame.YOUR_CAR);
+        Assert.Equal(0, Globals.animalToPlayer[Globals.ZEBRA]);
+    }
+
+    [Theory]
+    [InlineData(MainGame.SPLITSCREEN.ABOVE_BELOW, 100, 180, 0, Globals.GIRAFFE, false)]
+    [InlineData(MainGame.SPLITSCREEN.ABOVE_BELOW, 640, 180, 0, Globals.HIPPO, true)]
+    [InlineData(MainGame.SPLITSCREEN.ABOVE_BELOW, 1200, 540, 1, Globals.LION, false)]
+    [InlineData(MainGame.SPLITSCREEN.OPPOSITE, 100, 540, 1, Globals.LION, false)]  // the upside-down view is mirrored
+    [InlineData(MainGame.SPLITSCREEN.OPPOSITE, 640, 540, 1, Globals.ZEBRA, true)]
+    public void TwoPlayersOnOneDeviceClickInTheirOwnHalf(MainGame.SPLITSCREEN split, float x, float y, int player, int animal, bool locked)
+    {
+        MainGame.splitScreen = split;
+        Globals.playersOnDevice = Globals.numberOfPlayers = 2;
+        Globals.playerToAnimal[0] = Globals.HIPPO; Globals.playerToAnimal[1] = Globals.ZEBRA;  // slots 1 and 3
+        Open("ChooseCharacter");
+        Assert.Same(cc.numbers[1], cc.PP[1].transform.Find("Avatar").Find("face").GetComponent<Renderer>().materials[1].mainTexture);
+        Click(new Vector3(x, y));
+        Assert.Equal(animal, Globals.playerToAnimal[player]);
+        Assert.Equal(locked ? player : -1, Globals.animalToPlayer[animal]);
+        Assert.Equal(player == 0 ? Globals.ZEBRA : Globals.HIPPO, Globals.playerToAnimal[1 - player]);  // the other player stays
     }
 }
