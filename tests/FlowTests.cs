@@ -316,5 +316,105 @@ public class FlowTests : SceneTest
         Assert.Equal(animal, Globals.playerToAnimal[player]);
         Assert.Equal(locked ? player : -1, Globals.animalToPlayer[animal]);
         Assert.Equal(player == 0 ? Globals.ZEBRA : Globals.HIPPO, Globals.playerToAnimal[1 - player]);  // the other player stays
+        TapButton("Jump"); TapButton("Jump_2");
+        Assert.Equal(("ChooseType", Globals.playerToAnimal[0], Globals.playerToAnimal[1]), (Host.sceneName, MainGame.YOUR_CAR, MainGame.YOUR_CAR2));
+    }
+
+    [Theory]
+    [InlineData(false, "Challenge", Transitions.GAMETYPE.CHALLENGE, "ChooseType", 1)]  // Up wraps to the last, Down back to the first
+    [InlineData(true, "ChooseRace", Transitions.GAMETYPE.TRAINING, "ChooseRace", 2)]
+    public void ChooseTypeRoutesChallengeAndTraining(bool click, string scene, Transitions.GAMETYPE type, string restart, int cup)
+    {
+        Globals.mapSet = new[] { 1 };
+        Open("ChooseType");
+        if (click) ClickOn(Globals.GetChild(ct.buttons[1], "Border"), Camera.main);
+        else { Stick("Vertical", 1); Assert.Equal(Color.yellow, Border(ct.buttons[1])); Stick("Vertical", -1); TapButton("Jump"); }
+        Assert.Equal((scene, type, restart, cup), (Host.sceneName, Transitions.gameType, Globals.restartScreen, Globals.cup));
+        Assert.Equal(cup == 1 ? new[] { 1 } : new[] { 7, 9, 13 }, Globals.mapSet);
+    }
+
+    [Fact]
+    public void ChooseRaceHighlightWrapsInItsColumnAndCrossesColumns()
+    {
+        Open("ChooseRace");
+        Stick("Vertical", 1);     // up from Skiing wraps to Diving
+        Stick("Horizontal", 1);   // across to Gymnastics
+        Stick("Vertical", -1);    // down wraps to Tennis
+        Assert.Equal(Color.yellow, Border(cr.buttons[4]));
+        Assert.Equal(Color.white, Border(cr.buttons[7]));
+        TapButton("Jump");
+        Assert.Equal("Tennis", Host.sceneName);
+    }
+
+    [Theory]
+    [InlineData(0, "English", 0.5f, false, "1/8\nSkiing", "Skiing")]       // Jump in the first second is ignored
+    [InlineData(5, "English", 1.2f, true, "6/8\nTrampolining", "Trampolining")]
+    [InlineData(8, "English", -1f, false, "Results", "FinalScores")]
+    [InlineData(3, "Japanese", 1.2f, true, "4/8\n飛び込み", "Diving")]  // shown on the UI canvas
+    public void IntrosSkipOnJumpAfterASecondAndEndInTheResults(int race, string language, float jumpAt, bool early, string text, string scene)
+    {
+        Globals.language = language; Globals.SetupDictionary();
+        Globals.currentRace = race;
+        Host.LoadScene("Intros");
+        Frames(1);
+        Assert.Equal(text, Globals.nonEuropean(language) ? intros.alternativeText.text : Shown(intros.titleText));
+        Assert.Equal(Globals.nonEuropean(language), intros.canvas.activeSelf);
+        if (jumpAt > 0) { Host.Run(jumpAt - Time.timeSinceLevelLoad); TapButton("Jump"); }
+        Assert.Equal(early ? scene : "Intros", Host.sceneName);
+        Host.Run(3.1f - Time.timeSinceLevelLoad);
+        Assert.Equal(scene, Host.sceneName);
+    }
+
+    [Theory]
+    [InlineData(Transitions.GAMETYPE.CHALLENGE, "", 7, 0.9f, "gymnnasticsPro")]
+    [InlineData(Transitions.GAMETYPE.TRAINING, "Pole Vault", 0, 1f, "polevaultPro")]  // training names its event itself
+    [InlineData(Transitions.GAMETYPE.CHALLENGE, "", 3, 0.89f, null)]
+    [InlineData(Transitions.GAMETYPE.TRAINING, "Hurdles", 0, -1f, null)]  // no score: the stored one stays
+    public void NextRaceKeepsTheScoreAndAwardsTheEventAtNinetyPercent(Transitions.GAMETYPE type, string training, int race, float result, string award)
+    {
+        Host.Build(() => Make("Steam", null, typeof(SteamManager), typeof(SteamStatsAndAchievements)));
+        Transitions.gameType = type; Transitions.trainingRace = training;
+        Globals.currentRace = race; Globals.levelScores[race] = 0.5f;
+        Transitions.NextRace(result);
+        Frames(2);
+        Assert.Equal(result < 0 ? 0.5f : result, Globals.levelScores[race]);
+        Assert.Equal((race + 1, "ShowScore"), (Globals.currentRace, Host.sceneName));
+        Assert.Equal(Pros.Select(p => p == award), Pros.Select(p => SteamUserStats.GetAchievement(p, out bool a) && a));
+    }
+
+    [Theory]
+    [InlineData(1, 0.4f, "40%", true)]    // the croc laughs
+    [InlineData(1, 0.5f, "50%", false)]
+    [InlineData(0, 0f, "55%", false)]     // no event played yet
+    public void ShowScoreCheersFromHalfElseTheCrocLaughsThenTheNextIntro(int race, float result, string text, bool croc)
+    {
+        PlayerPrefs.SetInt("totalWins", 4);
+        Transitions.gameType = Transitions.GAMETYPE.CHALLENGE;
+        Globals.currentRace = race; Globals.levelScores[0] = result;
+        Host.LoadScene("ShowScore");
+        Frames(1);
+        var sound = score.GetComponents<AudioSource>();
+        Assert.Equal(text, Shown(score.titleText));
+        Assert.Equal(croc ? 4 : 5, PlayerPrefs.GetInt("totalWins"));
+        Assert.True(Globals.GetChild(score.players[croc ? Globals.CROC : MainGame.YOUR_CAR], "driver").GetComponent<Animation>().IsPlaying(croc ? "laughing" : "cheering2"));
+        Assert.Equal((!croc, croc), (sound[0].isPlaying, sound[1].isPlaying));
+        Host.Run(3f);
+        Assert.Equal("Intros", Host.sceneName);
+    }
+
+    [Theory]
+    [InlineData("ChooseCharacter", false, "TitleScreen")]
+    [InlineData("ChooseType", false, "ChooseCharacter")]
+    [InlineData("ChooseType", true, "TitleScreen")]  // a network game leaves for the title
+    [InlineData("ChooseRace", false, "ChooseType")]
+    [InlineData("Challenge", false, "ChooseType")]
+    [InlineData("Intros", false, "ChooseType")]
+    public void EscapeGoesBack(string screen, bool host, string back)
+    {
+        MainGame.isHost = host;
+        Globals.restartScreen = "ChooseType";
+        Open(screen);
+        Tap(KeyCode.Escape);
+        Assert.Equal(back, Host.sceneName);
     }
 }
