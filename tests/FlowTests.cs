@@ -342,8 +342,9 @@ public class FlowTests : SceneTest
         Stick("Vertical", -1);    // down wraps to Tennis
         Assert.Equal(Color.yellow, Border(cr.buttons[4]));
         Assert.Equal(Color.white, Border(cr.buttons[7]));
+        Stick("Vertical", 1);     // up wraps to Gymnastics
         TapButton("Jump");
-        Assert.Equal("Tennis", Host.sceneName);
+        Assert.Equal("Gymnastics", Host.sceneName);
     }
 
     [Theory]
