@@ -22,7 +22,7 @@ public class FlowTests : SceneTest
 
     public FlowTests()
     {
-        MainGame.ResetAll();
+        MainGame.ResetAll(); Screen.width = 1280; Screen.height = 720;
         MainGame.YOUR_CAR = Globals.HIPPO; MainGame.YOUR_CAR2 = -1;
         for (int i = 0; i < 6; i++) Globals.playerToAnimal[i] = Globals.animalToPlayer[i] = -1;
         Globals.Setup(); Globals.restartScreen = "ChooseRace"; Globals.customCharacter = true;
