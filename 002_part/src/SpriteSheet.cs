@@ -39,8 +39,6 @@ public class SpriteSheet : MonoBehaviour {
 
 
 
-		var scale = GetComponent<Renderer>().material.mainTextureScale;
-		size = new Vector2 (1.0f/scale.x/columns, 1.0f/scale.y/rows);
 		GetComponent<Renderer>().material.SetTextureScale ("_MainTex", size);
 	}
 }
