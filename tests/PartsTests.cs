@@ -204,4 +204,99 @@ public class PartsTests : SceneTest
         Assert.Equal(1 + 151 * 0.005f, ball.transform.localScale.x, 3);
         Assert.Equal(1f, captured.lossyScale.x, 2);
     }
+
+    [Fact]
+    public void FollowersKeepTheirPlaceByTheirOwner()
+    {
+        GameObject owner = Make("owner"), other = Make("other");
+        other.transform.position = new Vector3(10, 0, 0);
+        Follow follow = null; FollowAll all = null; PoleFollow pole = null; DiveFollow dive = null; SkiCameraFollow ski = null;
+        Host.Build(() =>
+        {
+            var at = new Vector3(0, 5, -10);
+            follow = Put<Follow>("follow", at); follow.owner = owner;
+            all = Put<FollowAll>("all", at); all.owner = owner;
+            pole = Put<PoleFollow>("pole", at); pole.owner = owner;
+            dive = Put<DiveFollow>("dive", at); dive.owner = owner;
+            ski = Put<SkiCameraFollow>("ski", at); ski.fighter1 = owner;
+        });
+        Host.Frame(Dt);
+        owner.transform.position = new Vector3(3, 4, 5);
+        Host.Frame(Dt);
+        Near(new Vector3(3, 5, -5), follow.transform.position); // height kept
+        Near(new Vector3(3, 9, -5), all.transform.position);
+        Near(new Vector3(3, (9 - 3.46f) * 0.5f + 3.46f, -5), pole.transform.position); // half the rise above 3.46
+        Near(new Vector3(0, 5, -10), dive.transform.position); // stays, and looks up 60% of the way
+        Near(Quaternion.AngleAxis(-Mathf.Atan2(4 - 5, 5 + 10) * Mathf.Rad2Deg * 0.6f, Vector3.right), dive.transform);
+        Near(new Vector3(3, 9, -5), ski.transform.position);
+        ski.fighter1 = other; // a new fighter: the offset is taken afresh from it
+        Host.Frame(Dt);
+        other.transform.position = new Vector3(10, 1, 0);
+        Host.Frame(Dt);
+        Near(new Vector3(3, 10, -5), ski.transform.position);
+    }
+
+    [Fact]
+    public void CameraTurnsTheBillboardsAndLightsItsSide()
+    {
+        var cam = MakeCamera("cam");
+        cam.transform.rotation = Quaternion.Euler(20, 30, 0);
+        var lights = cam.gameObject.AddComponent<SetLights>();
+        lights.activeLight = Make("active"); lights.inactiveLight = Make("inactive");
+        var boards = Put<Billboards>("billboards");
+        GameObject sign = Make("sign", boards.gameObject), flag = Make("flag", boards.gameObject);
+        Globals.playersOnDevice = 1;
+        Host.Frame(Dt);
+        Near(cam.transform.rotation, sign.transform);
+        Near(cam.transform.rotation, flag.transform);
+        Assert.True(lights.activeLight.activeSelf && !lights.inactiveLight.activeSelf);
+        Globals.playersOnDevice = 2;
+        Host.Frame(Dt);
+        Assert.True(!lights.activeLight.activeSelf && lights.inactiveLight.activeSelf);
+        MainGame.ResetAll();
+    }
+
+    [Fact]
+    public void ScreenCursorLinesAndTheGuiFollowTheDevice()
+    {
+        var check = Put<FullScreenCheck>("check");
+        var line = Put<DrawLine>("line"); line.gameObject.AddComponent<LineRenderer>();
+        line.start = Make("a"); line.end = Make("b");
+        line.end.transform.position = new Vector3(1, 2, 3);
+        Input.SetAxis("Mouse X", 1);
+        Host.Run(0.25f, Dt);
+        Assert.True(Cursor.visible);
+        Assert.Equal(new Vector3(1, 2, 3), line.GetComponent<LineRenderer>().GetPosition(1));
+        Input.SetAxis("Mouse X", 0);
+        Host.Run(2.125f, Dt);
+        Assert.False(Cursor.visible); // two seconds without the mouse
+        Screen.fullScreen = true;
+        Host.Frame(Dt);
+        Assert.Equal((1920, 1080), (Screen.width, Screen.height)); // the desktop's size
+        Screen.fullScreen = false;
+        Host.Frame(Dt);
+        Assert.Equal((1280, 720), (Screen.width, Screen.height)); // the window's again
+        Cursor.visible = true;
+
+        var gui = MakeCamera("gui");
+        gui.rect = new Rect(0, 0, 0.5f, 1);
+        GameObject left = Make("left"), right = Make("right");
+        GameObject top = Make("TOP", left), bottom2 = Make("BOTTOM_2", Make("panel", right));
+        Globals.playersOnDevice = 2; Globals.multiplayer = true; MainGame.splitScreen = MainGame.SPLITSCREEN.ABOVE_BELOW;
+        MainGame.AlignGUI(gui, left, right, 10);
+        Assert.Equal(-10f * 640 / 720, left.transform.localPosition.x, 4);
+        Assert.Equal(10f * 640 / 720, right.transform.localPosition.x, 4);
+        Assert.Equal(Vector3.one * 1.5f, top.transform.localScale);
+        Assert.Equal(Vector3.one * 1.5f, bottom2.transform.localScale);
+        MainGame.ResetAll();
+        Assert.True(Globals.playersOnDevice == 1 && !Globals.multiplayer && MainGame.splitScreen == MainGame.SPLITSCREEN.NONE);
+
+        var member = new LobbyMember { man = Make("man") };
+        var face = Make("face", member.man).AddComponent<MeshRenderer>();
+        face.sharedMaterials = new[] { new Material(), new Material() };
+        var avatar = new Texture2D(4, 4);
+        member.SetTexture(avatar);
+        Assert.Same(avatar, face.sharedMaterials[1].mainTexture);
+        Assert.Null(face.sharedMaterials[0].mainTexture);
+    }
 }

@@ -111,7 +111,7 @@ namespace UnityEngine
                 if (b.isActiveAndEnabled) b.Message(message);
         }
 
-        /// <summary>One frame of the engine: Start, fixed steps, Update, coroutines, LateUpdate, OnGUI, end of frame.</summary>
+        /// <summary>One frame of the engine: Start, fixed steps, Update, coroutines, LateUpdate, each enabled camera's OnPreCull and OnPreRender (by depth), OnGUI, end of frame.</summary>
         public static void Frame(float deltaTime = 1f / 60f)
         {
             foreach (MonoBehaviour b in Running())
@@ -141,6 +141,9 @@ namespace UnityEngine
             Each("LateUpdate");
             foreach (GameObject go in objects.Where(g => g.activeInHierarchy).ToList())
                 foreach (Component c in go.components.ToList()) c.EngineUpdate(Time.deltaTime);
+            foreach (Camera cam in objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).OrderBy(c => c.depth).ToList())
+                foreach (string m in new[] { "OnPreCull", "OnPreRender" })
+                    foreach (MonoBehaviour b in Behaviours(cam.gameObject, false)) if (b.isActiveAndEnabled) b.Message(m);
             Each("OnGUI");
             foreach (var (owner, routine) in endOfFrame.ToList()) { endOfFrame.Remove((owner, routine)); if (!owner.destroyed) Step(owner, routine, true); }
             foreach (var d in doomed.Where(d => d.at <= Time.time).ToList()) { doomed.Remove(d); Object.DestroyImmediate(d.target); }
