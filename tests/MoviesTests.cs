@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using SolreDex.FighterAnimals;
@@ -21,14 +24,6 @@ public class MoviesTests : SceneTest
     GameObject[] buttons;
     Movies menu;
 
-    static GameObject Anim(string name, GameObject parent, params string[] clips)
-    {
-        var g = Make(name, parent, typeof(Animation));
-        foreach (string c in clips) g.GetComponent<Animation>().AddState(c, 10f);
-        return g;
-    }
-    static string Playing(GameObject g) => string.Join(",", g.GetComponent<Animation>().Cast<AnimationState>().Where(s => s.enabled).Select(s => s.name));
-    static string Played(Component c) => string.Join(",", c.GetComponent<AudioSource>().played);
     static void Type(string keys) { foreach (char c in keys) { Input.Type(c.ToString()); Host.Frame(); } }
 
     // ---------------------------------------------------------------- 26. the Movies menu
@@ -93,5 +88,334 @@ public class MoviesTests : SceneTest
         Assert.True(menu.unlockText.activeSelf);
         ClickOn(buttons[6], cam);
         Assert.Equal("TitleScreen", Host.sceneName);
+    }
+    // ---------------------------------------------------------------- 27. the movie cutscenes
+
+    readonly List<GameObject> seen = new List<GameObject>();
+    GameObject Obj(string name, params Type[] types)
+    {
+        var g = Make(name, null, types);
+        seen.Add(g);
+        if (g.GetComponent<AudioSource>() is AudioSource a) a.playOnAwake = false;
+        return g;
+    }
+    static GameObject Off(GameObject g) { g.SetActive(false); return g; }
+    Camera Cam(string name, bool active = true) => (active ? Obj(name, typeof(Camera)) : Off(Obj(name, typeof(Camera)))).GetComponent<Camera>();
+    GameObject Anim(string name, params string[] clips)
+    {
+        var g = Obj(name, typeof(Animation));
+        foreach (string c in clips) g.GetComponent<Animation>().AddState(c, 10f);
+        return g;
+    }
+    /// <summary>The clips an Animation plays, with *speed when not 1.</summary>
+    static string Playing(GameObject g) => string.Join(",", g.GetComponent<Animation>().Cast<AnimationState>()
+        .Where(s => s.enabled).Select(s => s.name + (s.speed != 1f ? "*" + s.speed : "")));
+
+    /// <summary>What the cutscene shows: each object on (a camera when also enabled), its clips, the sounds it played,
+    /// its body's gravity and collisions, its particles.</summary>
+    Dictionary<string, string> Shown()
+    {
+        var s = new Dictionary<string, string>();
+        foreach (GameObject g in seen)
+        {
+            s[g.name] = g.activeSelf && g.GetComponent<Camera>()?.enabled != false ? "1" : "0";
+            if (g.GetComponent<Animation>() != null) s[g.name + ".anim"] = Playing(g);
+            if (g.GetComponent<AudioSource>() is AudioSource a) s[g.name + ".sound"] = string.Join(",", a.played);
+            if (g.GetComponent<Rigidbody>() is Rigidbody r) { s[g.name + ".gravity"] = r.useGravity ? "1" : "0"; s[g.name + ".collide"] = r.detectCollisions ? "1" : "0"; }
+            if (g.GetComponent<ParticleSystem>() is ParticleSystem p) s[g.name + ".fx"] = p.isPlaying ? "1" : "0";
+        }
+        return s;
+    }
+
+    /// <summary>
+    /// The cutscene's timeline: each event "Step arg: changes" calls the director's step by name with its typed
+    /// argument, as an animation event does, lets the scene play 0.4 s and checks what changed on screen.
+    /// </summary>
+    void Timeline(GameObject d, params string[] events)
+    {
+        foreach (string e in events)
+        {
+            string[] part = e.Split(": "), call = part[0].Split(' ');
+            var before = Shown();
+            MethodInfo m = d.GetComponents<MonoBehaviour>().Select(b => b.GetType().GetMethod(call[0])).FirstOrDefault(x => x != null);
+            if (m != null) d.SendMessage(call[0], call.Length < 2 ? null : Convert.ChangeType(call[1], m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture));
+            Host.Run(0.4f);
+            if (part.Length > 1) Assert.Equal(part[1], string.Join(" ", Shown().Where(kv => before[kv.Key] != kv.Value).Select(kv => kv.Key + "=" + kv.Value)));
+        }
+    }
+
+    [Fact]
+    public void StalkingMovieFollowsItsTimelineMarksAMovieWatchedAndReturns()
+    {
+        GameObject d = null, group = null;
+        SteamStatsAndAchievements stats = null;
+        Host.Register("stalk_prey", () => {
+            MakeCamera("Main Camera").gameObject.AddComponent<MovieScreen>();
+            stats = Make("stats", null, typeof(SteamStatsAndAchievements)).GetComponent<SteamStatsAndAchievements>();
+            group = Make("group", null, typeof(MoveStraight));
+            group.transform.position = new Vector3(50, 0, 0);
+            group.transform.rotation = Quaternion.Euler(0, 90, 0);
+            var s = Make("director").AddComponent<StalkingMovie>();
+            d = s.gameObject;
+            s.group = group;
+            s.zebra = Anim("zebra", "running", "look_back", "standing");
+            s.zebra.transform.SetParent(group.transform);
+            s.lion = Anim("lion", "running", "look_back");
+            s.lion.AddComponent<MoveStraight>();
+        });
+        Host.LoadScene("stalk_prey");
+        Host.Frame();
+        Assert.True(stats.unlockedAMovie);
+        Timeline(d, "walking 1: zebra.anim=running");
+        Assert.Equal(50.4f, group.transform.position.x, 1);
+        Timeline(d, "turnBack: zebra.anim=look_back", "lionWalking 1.5: lion.anim=running*1.5", "lionBack: lion.anim=look_back");
+        Assert.Equal(50.4f, group.transform.position.x, 1);
+        Timeline(d, "walking 2: zebra.anim=running*2");
+        Host.Run(1f);
+        Assert.Equal("standing", Playing(group.transform.GetChild(0).gameObject));
+        Assert.Equal(0f, group.GetComponent<MoveStraight>().speed);
+        Assert.Equal(4f, d.GetComponent<StalkingMovie>().lion.GetComponent<MoveStraight>().speed);
+        Timeline(d, "EndScene");
+        Assert.Equal("Movies", Host.sceneName);
+    }
+
+    [Theory]
+    [InlineData("parachute")]
+    [InlineData("2001")]
+    [InlineData("elephant")]
+    [InlineData("zoo")]
+    [InlineData("balancing")]
+    [InlineData("crocodile snow")]
+    [InlineData("santa")]
+    [InlineData("prison")]
+    [InlineData("rhino wall")]
+    [InlineData("giraffe")]
+    [InlineData("rocket")]
+    [InlineData("fishing")]
+    [InlineData("disco")]
+    [InlineData("screen")]
+    public void DirectorsStepsCutCamerasPlayAnimationsAndSoundsThenReturnToMovies(string movie)
+    {
+        var d = Obj("director", typeof(AudioSource));
+        var audio = d.GetComponent<AudioSource>();
+        string exit = "End";
+        switch (movie)
+        {
+            case "parachute": {
+                var p = d.AddComponent<ParachuteMovie>();
+                (p.planeCamera, p.fallCamera, p.parachuteCamera, p.insidePlaneCamera) = (Cam("plane"), Cam("fall", false), Cam("chute"), Cam("inside"));
+                Timeline(d, ": chute=0 inside=0", "FallCamera: plane=0 fall=1", "ParachuteCamera: fall=0 chute=1", "InsideCamera: chute=0 inside=1");
+                break; }
+            case "2001": {
+                var x = d.AddComponent<Direct2001>();
+                (x.mainCamera, x.camera1, x.camera2, x.backgroundCamera, x.camera3, x.camera10) = (Cam("main"), Cam("cam1"), Cam("cam2"), Cam("back"), Cam("cam3", false), Cam("cam10", false));
+                x.camera1.enabled = x.camera2.enabled = false;
+                x.music = Obj("music", typeof(AudioSource));
+                x.music.GetComponent<AudioSource>().clip = new AudioClip("theme", 60);
+                x.giraffe = Anim("giraffe", "dancing");
+                (x.eye1, x.eye2) = (Off(Obj("eye1")), Off(Obj("eye2")));
+                Timeline(d, "StartMusic: music.sound=theme", "ShowCamera1: main=0 cam1=1", "ShowCamera2: cam1=0 cam2=1", "ShowMainCamera: main=1 cam2=0",
+                    "ShowCamera3: main=0 back=0 cam3=1", "ShowCamera10: cam3=0 cam10=1", "ShowSpiralEyes: eye1=1 eye2=1", "SetGiraffeAnimation dancing: giraffe.anim=dancing");
+                exit = "Exit";
+                break; }
+            case "elephant": {
+                var e = d.AddComponent<ElephantMovie>();
+                e.cameras = new[] { Cam("cam0"), Cam("cam1"), Cam("cam2") };
+                e.water = Off(Obj("water", typeof(ParticleSystem))).GetComponent<ParticleSystem>();
+                e.flame = Off(Obj("flame"));
+                e.elephant = Anim("elephant", "standing", "cheering2", "spouting");
+                e.elephantRoar = new AudioClip("roar", 2);
+                Timeline(d, "ShowCamera 1: cam0=0 cam2=0", "StartFire: flame=1", "StartWater: water=1 water.fx=1", "SpoutPose: director.sound=roar elephant.anim=spouting",
+                    "StopWater: water.fx=0 elephant.anim=standing", "StopWaterNoise: water=0", "CheerPose: director.sound=roar,roar elephant.anim=cheering2", "StopFire: flame=0");
+                exit = "Exit";
+                break; }
+            case "zoo":
+                d.AddComponent<zoo>().cameras = new[] { Cam("cam0"), Cam("cam1"), Cam("cam2") };
+                Timeline(d, "ToCamera 2: cam0=0 cam1=0");
+                exit = null;
+                break;
+            case "balancing": {
+                var b = d.AddComponent<Balancing>();
+                b.cameras = new[] { Cam("cam0"), Cam("cam1") };
+                audio.clip = new AudioClip("trumpet", 2);
+                b.giraffe = Anim("giraffe", "cheering2", "running");
+                b.animals = new[] { b.giraffe, Obj("giraffe2"), Anim("elephant", "running") };
+                foreach (GameObject a in b.animals) a.AddComponent<Rigidbody>();
+                Timeline(d, ": giraffe.gravity=0 giraffe.collide=0 giraffe2.gravity=0 giraffe2.collide=0 elephant.gravity=0 elephant.collide=0",
+                    "ToCamera 1: cam0=0", "GiraffeCheer: giraffe.anim=cheering2", "ElphantSound: director.sound=trumpet",
+                    "TurnOnGravity: giraffe.anim=running giraffe.gravity=1 giraffe.collide=1 giraffe2.collide=1 elephant.anim=running elephant.gravity=1 elephant.collide=1");
+                break; }
+            case "crocodile snow": {
+                var s = d.AddComponent<CrocSnow>();
+                s.cams = new[] { Cam("croccam"), Cam("wide") };
+                s.cams[0].enabled = false;
+                s.croc = Anim("croc", "running", "pushing", "standing", "looking_up");
+                var ball = s.rollingSnowball = Obj("ball", typeof(Rigidbody), typeof(Grow));
+                ball.GetComponent<Rigidbody>().useGravity = false;
+                (s.crocLaugh, s.trombone) = (new AudioClip("laugh", 1), new AudioClip("trombone", 1));
+                Timeline(d, "PlayAnimation pushing: croc.anim=pushing", "RollBall: director.sound=laugh croc.anim=standing");
+                Assert.False(ball.GetComponent<Grow>().enabled);
+                Assert.Equal(-0.2f, ball.GetComponent<Rigidbody>().velocity.x, 3);
+                Timeline(d, "ToRolling: ball.gravity=1", "TurnOffGrav: ball.gravity=0", "SadTrombone: director.sound=laugh,trombone", "WalkOff: croc.anim=running",
+                    "ToCrocCam: croccam=1 wide=0 croc.anim=looking_up ball.gravity=1");
+                Assert.Same(s.croc.transform, ball.transform.parent);
+                Assert.True(s.croc.transform.position.x < -0.3f);
+                break; }
+            case "santa":
+                d.AddComponent<Santa>().hippo = Anim("hippo", "driving", "cheering2");
+                Timeline(d, ": hippo.anim=driving*0", "hippoTurn: hippo.anim=driving", "hippoCheer: hippo.anim=driving,cheering2");
+                exit = "Exit";
+                break;
+            case "prison": {
+                var p = d.AddComponent<Prison>();
+                (p.lion1, p.lion2) = (Obj("lion1"), Anim("lion2", "running", "cheering2"));
+                audio.clip = new AudioClip("cheer", 2);
+                Timeline(d, "LionStand: lion2.anim=running", "LionCheer: director.sound=cheer lion2.anim=cheering2", "HideLion: lion1=0");
+                exit = "Exit";
+                break; }
+            case "rhino wall": {
+                var r = d.AddComponent<RhinoWall>();
+                r.rhino = Anim("rhino", "cheering2", "running");
+                r.rhino.GetComponent<Animation>().AddState("standing", 0.5f);
+                r.rhino.AddComponent<Rigidbody>();
+                r.rhinoSound = new AudioClip("snort", 1);
+                Timeline(d, "RhinoStanding: rhino.anim=standing rhino.collide=0", "CollisionsOn: director.sound=snort rhino.anim=running rhino.collide=1",
+                    "RhinoCheer: director.sound=snort,snort rhino.anim=cheering2");
+                break; }
+            case "giraffe":
+                d.AddComponent<GiraffeContainer>().giraffe = Anim("giraffe", "standing", "running", "eating");
+                Timeline(d, "Running: giraffe.anim=running", "ToAnimation eating: giraffe.anim=eating", "Stop: giraffe.anim=standing");
+                exit = null;
+                break;
+            case "rocket": {
+                var r = d.AddComponent<RocketMovie>();
+                (r.hippo, r.rocket_door, r.launchSound) = (Obj("hippo"), Obj("door"), new AudioClip("launch", 3));
+                Timeline(d, "Launch: director.sound=launch hippo=0 door=0");
+                break; }
+            case "fishing":
+                d.AddComponent<Fishing>().mainCamera = Obj("Main Camera");
+                Host.Frame();
+                Assert.Equal(0.625f, audio.pitch, 3);
+                GameObject.Find("Main Camera").transform.position = new Vector3(0, 15, 0);
+                Host.Frame();
+                Assert.Equal(1f, audio.volume, 3);
+                exit = "EndScene";
+                break;
+            case "disco": {
+                cam = MakeCamera("GUI Camera");
+                var o = d.AddComponent<Disco>();
+                (o.GUICamera, o.leftGUI, o.click) = (cam, Obj("left"), new AudioClip("click", 0.1f));
+                o.backButton = Off(Obj("backButton", typeof(BoxCollider)));
+                o.backButton.AddComponent<CustomButton1>().guiCamera = cam;
+                Timeline(d, "showBackButton: backButton=1");
+                ClickOn(o.backButton, cam);
+                Assert.Equal(new[] { "click" }, audio.played);
+                exit = "";
+                break; }
+            case "screen":
+                Make("Main Camera", null, typeof(Camera));
+                d.AddComponent<MovieScreen>();
+                Host.Frame();
+                Tap(KeyCode.Escape);
+                exit = "";
+                break;
+        }
+        if (exit?.Length > 0) d.SendMessage(exit);
+        Host.Frame();
+        Assert.Equal(exit == null ? "" : "Movies", Host.sceneName);
+    }
+    // ---------------------------------------------------------------- 28. the egg smasher
+
+    EggSmasher game;
+    GameObject knife;
+
+    void EggGame()
+    {
+        Host.Register("scene1", () => {
+            cam = MakeCamera("Main Camera");
+            cam.transform.position = new Vector3(0, 0, -20);
+            cam.orthographicSize = 10;
+            game = cam.gameObject.AddComponent<EggSmasher>();
+            game.cam = cam;
+            game.apple = Host.Prefab(Make("egg", null, typeof(Rigidbody), typeof(SphereCollider), typeof(MeshRenderer), typeof(eggprops), typeof(Apple)));
+            game.clockText = Make("clock", Make("left"), typeof(TextMesh));
+            game.messagebox = Make("message", null, typeof(TextMesh));
+            game.backButton = Off(Make("backButton", null, typeof(BoxCollider)));
+            game.backButton.AddComponent<CustomButton1>().guiCamera = cam;
+            Make("ReplayButton", null, typeof(MeshRenderer), typeof(BoxCollider)).transform.position = new Vector3(5, 5, -5);
+            var f = (knife = Make("knife")).AddComponent<FollowMouse>();
+            f.cam = cam;
+            f.scoretext = Make("score", Make("right"), typeof(TextMesh));
+            f.hemisphere = Host.Prefab(Make("half", null, typeof(Rigidbody), typeof(MeshRenderer)));
+            f.hummingbird = f.dragon = f.friedegg = f.bacon = Host.Prefab(Make("treat", null, typeof(Rigidbody), typeof(ConstantForce)));
+            game.clickSound = game.wooshSound = f.axeSound = f.wooshSound = Make("sounds", null, typeof(AudioSource));
+        });
+        Host.LoadScene("scene1");
+    }
+
+    /// <summary>Holds the mouse button down at one world point, drags to another the next frame, lets go.</summary>
+    void Swipe(Vector3 from, Vector3 to)
+    {
+        Input.SetMousePosition(cam.WorldToScreenPoint(from));
+        Input.SetButton("Click", true);
+        Host.Frame();
+        Input.SetMousePosition(cam.WorldToScreenPoint(to));
+        Host.Frame();
+        Input.SetButton("Click", false);
+        Host.Frame();
+    }
+
+    [Fact]
+    public void EggSmasherLaunchesEggsASwipeSlicesThemForPointsUntilTimeIsUp()
+    {
+        EggGame();
+        Host.Run(1.02f);
+        GameObject egg = GameObject.Find("Apple");
+        Assert.Equal("Friedegg", egg.GetComponent<eggprops>().type);
+        Assert.Equal(23.64f, egg.GetComponent<Rigidbody>().velocity.y, 2);
+        Swipe(egg.transform.position, egg.transform.position + Vector3.up * 6);
+        Assert.True(egg == null);
+        Assert.Equal("10", GameObject.Find("score").GetComponent<TextMesh>().text);
+        Assert.Equal("0:58", game.clockText.GetComponent<TextMesh>().text);
+        Host.Run(59f, 0.1f);
+        Assert.Equal("Time up!", game.messagebox.GetComponent<TextMesh>().text);
+        ClickOn(game.backButton, cam);
+        Assert.Equal("TitleScreen", Host.sceneName);
+    }
+    [Theory]
+    [InlineData("Bacon", "GAME", "20")]
+    [InlineData("Bird", "GAME", "100")]
+    [InlineData("Dragon", "GAME", "500")]
+    [InlineData("Friedegg", "END", "0")]
+    public void ASliceScoresByTheEggsTypeWhileTheGameRuns(string type, string mode, string score)
+    {
+        EggGame();
+        Host.Frame();
+        EggSmasher.mode = mode;
+        GameObject egg = GameObject.Instantiate(game.apple, new Vector3(0, 0, -10), Quaternion.identity);
+        egg.name = "Apple";
+        egg.GetComponent<eggprops>().type = type;
+        egg.GetComponent<Rigidbody>().isKinematic = true;
+        Swipe(Vector3.left * 2, Vector3.right * 2);
+        Assert.Equal(score, GameObject.Find("score").GetComponent<TextMesh>().text);
+    }
+
+    [Fact]
+    public void EscapeRestoresGravityAndReplayNeedsPressAndReleaseOnIt()
+    {
+        EggGame();
+        Host.Frame();
+        Assert.Equal(-18f, Physics.gravity.y);
+        Tap(KeyCode.Escape);
+        Assert.Equal("TitleScreen", Host.sceneName);
+        Assert.Equal(-9.81f, Physics.gravity.y);
+        EggGame();
+        FollowMouse.setScore(30);
+        Vector3 replay = new Vector3(5, 5, -5);
+        Swipe(replay, Vector3.zero);
+        Assert.Equal("scene1", Host.loadedScenes.Last());
+        Swipe(replay, replay);
+        Assert.Equal(new[] { "scene1", "TitleScreen", "scene1", "scene1" }, Host.loadedScenes);
+        Assert.Equal(0, FollowMouse.getScore());
     }
 }
