@@ -209,7 +209,7 @@ public class Hurdles : MonoBehaviour {
             SetMode(MODE.RUNNING);
             yourAnims.CrossFade("running");
         }
-        if(velY<0f) {
+        if(velY<0f && mode!=MODE.STARTING) {
             // Falling below 0.9 counts as landing; the footstep plays only when coming out of a
             // non-running mode.
             if(yourPlayer.transform.position.y < 0.9f){
