@@ -140,3 +140,111 @@ public class HurdlesTests : EventScene
         Assert.InRange(top, 1.7f, 2.1f);
     }
 }
+
+public class DivingTests : EventScene
+{
+    Diving diving;
+    GameObject you, sharkGo;
+    GameObject[] divers, boards, bitten;
+    Text score, dive;
+
+    void Load()
+    {
+        Enter("Diving", Globals.ZEBRA, () => {
+            divers = Animals(i => new Vector3(-5.5f, 3.84f, i), "driving", "standing", "running", "climbing", "hands_up", "diving", "rocking", "showscore");
+            foreach (GameObject d in divers) Make("score card", d, typeof(MeshRenderer));
+            var cam = MakeCamera("Main Camera", true, false);
+            With<DiveFollow>(cam.gameObject).owner = divers[0];
+            boards = Enumerable.Range(1, 3).Select(i => Make("board " + i, null, typeof(SkinnedMeshRenderer))).ToArray();
+            bitten = Enumerable.Range(1, 3).Select(i => Make("bitten board " + i)).ToArray();
+            foreach (GameObject b in bitten) b.SetActive(false);
+            sharkGo = Make("shark container", null, typeof(Animator), typeof(Shark), typeof(AudioSource));
+            sharkGo.GetComponent<Animator>().enabled = false;
+            var shark = sharkGo.GetComponent<Shark>();
+            shark.shark = Make("shark", sharkGo, typeof(Animation));
+            shark.shark.GetComponent<Animation>().AddState("bite", 1f);
+            shark.divingBoard1 = boards[0]; shark.divingBoard2 = boards[1]; shark.divingBoard3 = boards[2];
+            shark.divingBoardBitten1 = bitten[0]; shark.divingBoardBitten2 = bitten[1]; shark.divingBoardBitten3 = bitten[2];
+            shark.crunch = new AudioClip("crunch", 0.5f);
+            diving = Make("Diving", null, typeof(Diving), typeof(AudioSource), typeof(AudioSource)).GetComponent<Diving>();
+            diving.maincamera = cam; diving.divingBoard = boards; diving.divers = divers; diving.sharkContainer = sharkGo;
+            diving.scoreText = score = Label("score"); diving.diveNumberText = dive = Label("dive number");
+            diving.splashParticles = Make("splash", null, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            diving.splashAnimation = Make("splash animation", null, typeof(MeshRenderer));
+            diving.numbers = Enumerable.Range(0, 11).Select(n => new Material { name = "" + n }).ToArray();
+            diving.fadeToBlack = Fader();
+            diving.creak = new AudioClip("creak", 1); diving.hitboard = new AudioClip("hitboard", 1); diving.rattle = new AudioClip("rattle", 1);
+            diving.splash = new AudioClip("splash", 1); diving.footstep = new AudioClip("footstep", 0.2f);
+            you = divers[Globals.ZEBRA];
+        });
+    }
+
+    int Heard(string clip) { return diving.GetComponent<AudioSource>().played.Count(c => c == clip); }
+
+    /// <summary>Waits for the splash, then for the climb back (or the end).</summary>
+    void Splash(int splashes)
+    {
+        RunUntil(() => Heard("splash") == splashes, 4f);
+        string before = dive.text;
+        RunUntil(() => Host.sceneName != "Diving" || dive.text != before, 6f);
+    }
+
+    /// <summary>Walks out to the tip, jumps, and once the board rattles under the launch turns by the Horizontal axis, one physics step a value.</summary>
+    void Dive(params float[] turn)
+    {
+        int splashes = Heard("splash") + 1;
+        Input.SetAxis("Horizontal", 1);
+        Run(3f);
+        Input.SetAxis("Horizontal", 0);
+        Press("Jump");
+        RunUntil(() => Heard("rattle") == splashes, 3f);
+        foreach (float x in turn) { Input.SetAxis("Horizontal", x); Host.Frame(Step); }
+        Input.SetAxis("Horizontal", 0);
+        Splash(splashes);
+    }
+
+    void Climb(float height)
+    {
+        Input.SetAxis("Vertical", 1);
+        RunUntil(() => you.transform.position.y > height - 0.5f, 5f);
+        Input.SetAxis("Vertical", 0);
+        Input.SetAxis("Horizontal", 1); Host.Frame(Step); Input.SetAxis("Horizontal", 0);
+    }
+
+    [Fact]
+    public void ThreeDivesScoredByTheTurnFromTheStart()
+    {
+        Load();
+        Dive(Enumerable.Repeat(1f, 35).Append(0.84f).ToArray());
+        Assert.Equal("48", score.text);
+        Assert.Equal(new[] { "10", "9", "10", "9", "10" }, divers.Where(d => d != you).Select(d => Globals.GetChild(d, "score card").GetComponent<Renderer>().sharedMaterial.name));
+        Assert.Equal("2/3", dive.text);
+        Climb(8.35f);
+        Dive(Enumerable.Repeat(1f, 34).ToArray());
+        Assert.Equal("73", score.text);
+        Climb(12.86f);
+        Dive();
+        Scored("Diving", 73 / 150f);
+    }
+
+    [Fact]
+    public void TheSharkTakesADiverWhoWaitsAndItsBoardIsRefused()
+    {
+        Load();
+        Run(5.1f);
+        Assert.True(sharkGo.GetComponent<Animator>().enabled);
+        Assert.Equal("shark jump", sharkGo.GetComponent<Animator>().currentState);
+        foreach (string e in new[] { "Bite", "BiteBoard1", "MakeFall" }) sharkGo.SendMessage(e);
+        Assert.True(bitten[0].activeSelf && !boards[0].activeSelf);
+        Splash(1);
+        Assert.Equal("0", score.text);
+        Climb(3.84f);
+        Assert.Equal(-6.4f, you.transform.position.x);
+        Climb(8.35f);
+        Press("Jump");
+        Run(0.5f);
+        Assert.Equal(new Vector3(-5.5f, 8.35f, 0), you.transform.position);
+        Run(4.6f);
+        Assert.Equal("shark jump 2", sharkGo.GetComponent<Animator>().currentState);
+    }
+}

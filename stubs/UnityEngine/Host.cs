@@ -31,7 +31,7 @@ namespace UnityEngine
         /// <summary>Forgets all objects, builders, time, input and stand-in state: a fresh start.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToList()) go.destroyed = true;
+            foreach (GameObject go in objects.ToList()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
             objects.Clear(); doomed.Clear(); toWake.Clear(); endOfFrame.Clear(); builders.Clear(); loadedScenes.Clear();
             pendingLoad = null; loading = false; sceneName = string.Empty; quit = false; onSceneLoaded = null;
             Time.Reset(); Input.Reset(); MiscState.Reset(); Physics.Reset();
