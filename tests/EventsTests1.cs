@@ -248,3 +248,111 @@ public class DivingTests : EventScene
         Assert.Equal("shark jump 2", sharkGo.GetComponent<Animator>().currentState);
     }
 }
+
+public class DartsTests : EventScene
+{
+    Darts darts;
+    Camera cam;
+    Vector3 aim, last, speed;
+
+    void Load()
+    {
+        Enter("Darts", Globals.RHINO, () => {
+            cam = MakeCamera("Main Camera", true, false);
+            With<Animator>(cam.gameObject); With<DartCamera>(cam.gameObject);
+            var board = Make("dartboard", null, typeof(BoxCollider));
+            board.GetComponent<BoxCollider>().size = new Vector3(2, 2, 0.1f);
+            var wall = Make("wall", null, typeof(BoxCollider));
+            wall.transform.position = new Vector3(0, 0, 1); wall.GetComponent<BoxCollider>().size = new Vector3(40, 40, 0.1f);
+            darts = Make("Darts", null, typeof(Darts), typeof(AudioSource)).GetComponent<Darts>();
+            darts.dartBoard = board; darts.boardTexture = Board();
+            darts.players = Animals(i => Vector3.zero);
+            darts.guiDarts = Enumerable.Range(0, 3).Select(i => Make("gui dart")).ToArray();
+            darts.crocCamera = MakeCamera("croc camera", false); darts.crocCamera.gameObject.SetActive(false);
+            darts.lever = Make("lever");
+            darts.kingCroc = Make("king croc", null, typeof(Animation));
+            darts.kingCroc.GetComponent<Animation>().AddState("pull_lever", 2);
+            darts.dartPrefab = Host.Prefab(Make("dart"));
+            darts.scoreText = Label("score"); darts.goesText = Label("goes"); darts.sights = Label("sights");
+            darts.fadeToBlack = Fader();
+            darts.bigScore = Make("big score", null, typeof(MakeText)); darts.bigScore.GetComponent<MakeText>().createOnPlay = false;
+            darts.hitSound = new AudioClip("thud", 0.3f);
+        });
+    }
+
+    /// <summary>A board texture by rings: bull red, outer bull green, single white, treble red, single black, double green, then grey.</summary>
+    static Texture2D Board()
+    {
+        var t = new Texture2D(128, 128);
+        for (int x = 0; x < 128; x++)
+            for (int y = 0; y < 128; y++)
+            {
+                float r = new Vector3((x + 0.5f) / 128 - 0.5f, (y + 0.5f) / 128 - 0.5f).magnitude;
+                Color green = new Color(0, 0.5f, 0, 1), grey = new Color(0.5f, 0.5f, 0.5f, 1);
+                t.SetPixel(x, y, r < 0.06f ? Color.red : r < 0.13f ? green : r < 0.19f ? Color.white : r < 0.23f ? Color.red : r < 0.3f ? Color.black : r < 0.345f ? green : grey);
+            }
+        return t;
+    }
+
+    static float Wrap(float a) { return (a + 540) % 360 - 180; }
+
+    /// <summary>The player steadies the sights on the aim with the stick, against the drift.</summary>
+    void Steady()
+    {
+        Vector3 e = cam.transform.eulerAngles;
+        Vector3 now = new Vector3(Wrap(e.x), Wrap(e.y)), err = now - aim;
+        speed = (now - last) / Step; last = now;
+        Input.SetAxis("Vertical", Mathf.Clamp(2 * (err.x + speed.x), -1, 1));
+        Input.SetAxis("Horizontal", Mathf.Clamp(-2 * (err.y + speed.y), -1, 1));
+    }
+
+    /// <summary>Aims at a point of the board given by its distance from the centre (in texture widths) and its angle clockwise from the top, throws, and waits out the flight.</summary>
+    void Throw(float rho, float degrees)
+    {
+        float a = degrees * Mathf.Deg2Rad;
+        Vector3 d = new Vector3(2 * rho * Mathf.Sin(a), 2 * rho * Mathf.Cos(a), -0.05f) - cam.transform.position;
+        aim = new Vector3(-Mathf.Atan2(d.y, Mathf.Sqrt(d.x * d.x + d.z * d.z)), Mathf.Atan2(d.x, d.z)) * Mathf.Rad2Deg;
+        RunUntil(() => (last - aim).magnitude < 0.01f && speed.magnitude < 0.01f, 10f, Steady);
+        Input.SetKey(KeyCode.Space, true); Steady(); Host.Frame(Step); Input.SetKey(KeyCode.Space, false);
+        Run(0.6f, Steady);
+    }
+
+    [Fact]
+    public void ThreeRoundsOfDartsAndTheCrocsLeverBetween()
+    {
+        Load();
+        cam.SendMessage("IntroEnded");
+        Assert.False(cam.GetComponent<Animator>().enabled);
+        for (int round = 1; round <= 3; round++)
+        {
+            for (int i = 0; i < 3; i++) Throw(round == 1 ? 0.21f : 0, 0);
+            Assert.DoesNotContain(darts.guiDarts, g => g.activeSelf);
+            if (round == 3) break;
+            RunUntil(() => darts.crocCamera.gameObject.activeSelf, 5f, Steady);
+            Assert.True(darts.kingCroc.GetComponent<Animation>().IsPlaying("pull_lever"));
+            RunUntil(() => !darts.crocCamera.gameObject.activeSelf, 5f, Steady);
+            Assert.Equal(340f, darts.lever.transform.localEulerAngles.z, 2);
+            Assert.True(darts.guiDarts.All(g => g.activeSelf));
+        }
+        Assert.Equal("480", darts.scoreText.text);
+        Assert.NotEqual(0f, darts.dartBoard.transform.eulerAngles.z);
+        RunUntil(() => Host.sceneName != "Darts", 5f, Steady);
+        Scored("Darts", 480 / 540f);
+        Assert.Equal("15", darts.goesText.text);
+    }
+
+    [Theory]
+    [InlineData(0.1f, 0, 25)]
+    [InlineData(0.16f, 0, 20)]
+    [InlineData(0.21f, -18, 15)]
+    [InlineData(0.32f, 90, 12)]
+    [InlineData(0.26f, 180, 3)]
+    [InlineData(0.45f, 45, 0)]
+    [InlineData(0.6f, 0, 0)]
+    public void ADartScoresItsSectorTimesItsRing(float rho, float degrees, int points)
+    {
+        Load();
+        Throw(rho, degrees);
+        Assert.Equal("" + points, darts.scoreText.text);
+    }
+}
