@@ -356,3 +356,79 @@ public class DartsTests : EventScene
         Assert.Equal("" + points, darts.scoreText.text);
     }
 }
+
+public class SkiingTests : EventScene
+{
+    Skiing skiing;
+    GameObject you, ball;
+    GameObject[] players;
+
+    void Load(int animal)
+    {
+        Enter("Skiing", animal, () => {
+            ball = Make("ball", null, typeof(Rigidbody), typeof(SphereCollider), typeof(ballHitTree), typeof(AudioSource));
+            ball.transform.position = new Vector3(0, 6, 10.4f);
+            ball.GetComponent<ballHitTree>().creak = new AudioClip("creak", 1);
+            players = Animals(i => i == 3 ? ball.transform.position + Vector3.up : new Vector3(-8, 6, 3 * i), "skiing", "jump");
+            players[3].name = "Fighter 4 Elephant";
+            foreach (GameObject p in players) { With<FollowAll>(p).owner = ball; Make("ski.L", p); Make("ski.R", p); With<SphereCollider>(p); }
+            var cam = MakeCamera("Main Camera", true, false);
+            With<SolreDex.FighterAnimals.Hardware.SkiCameraFollow>(cam.gameObject);
+            skiing = Make("Skiing", null, typeof(Skiing), typeof(AudioSource)).GetComponent<Skiing>();
+            skiing.players = players; skiing.youBall = ball; skiing.maincamera = cam; skiing.ping = new AudioClip("ping", 0.2f);
+            skiing.ski1 = Globals.GetChild(players[3], "ski.L"); skiing.ski2 = Globals.GetChild(players[3], "ski.R");
+            skiing.timeText = Label("time"); skiing.scoreText = Label("score");
+            GameObject gate = Make("gate");
+            foreach (float x in new[] { 4f, -4f })
+            {
+                GameObject post = Make("post", gate, typeof(MeshRenderer));
+                post.transform.localPosition = Vector3.right * x;
+                post.GetComponent<Renderer>().material = new Material();
+            }
+            skiing.flagPair = Host.Prefab(gate);
+            skiing.diamond = Host.Prefab(Make("gem"));
+            skiing.diamond.tag = "gem";
+            skiing.ramp = Host.Prefab(Make("ramp"));
+            skiing.endFlag = Host.Prefab(Make("finish"));
+            skiing.trees = new[] { Host.Prefab(Make("pine", null, typeof(TreeBend), typeof(BoxCollider))) };
+            you = players[animal < 0 ? 3 : animal];
+        });
+    }
+
+    /// <summary>The host's contacts: the 30 degree slope holds the ball on it, and the skier picks up each gem it reaches within the gem's size.</summary>
+    void Contacts()
+    {
+        var n = new Vector3(0, 0.866f, -0.5f);
+        var body = ball.GetComponent<Rigidbody>();
+        ball.transform.position -= n * Mathf.Min(0, Vector3.Dot(ball.transform.position, n));
+        body.velocity -= n * Mathf.Min(0, Vector3.Dot(body.velocity, n));
+        foreach (GameObject g in GameObject.FindGameObjectsWithTag("gem"))
+            if (g.transform.position.z > you.transform.position.z && Mathf.Abs(g.transform.position.x - you.transform.position.x) < 3.5f)
+            { skiing.SendMessage("GotDiamond"); UnityEngine.Object.Destroy(g); }
+    }
+
+    [Fact]
+    public void ASkierThroughEveryGateWithEveryGemScoresFull()
+    {
+        Load(Globals.LION);
+        Run(0.5f);
+        Press("Jump");
+        Assert.True(Anims(you).IsPlaying("jump"));
+        RunUntil(() => Host.sceneName != "Skiing", 30f, Contacts);
+        Scored("Skiing", 1);
+        Assert.Equal("30", skiing.scoreText.text);
+        Assert.True(Stats.skiingPro);
+    }
+
+    [Fact]
+    public void SteeringTurnsTheSkierAndTheEdgeTurnsItBack()
+    {
+        Load(Globals.LION);
+        Input.SetAxis("Horizontal", 1);
+        RunUntil(() => you.transform.position.x > 12, 10f, Contacts);
+        float heading = you.transform.forward.x;
+        Assert.True(heading > 0.5f);
+        Run(1f, Contacts);
+        Assert.True(you.transform.forward.x < heading - 0.1f);
+    }
+}

@@ -307,7 +307,7 @@ public class Skiing : MonoBehaviour {
         }
 
         if (Input.GetButtonDown("Jump") && yourAnims["jump"]) {
-			yourAnims.Play("Jump");
+			yourAnims.Play("jump");
 		}
 		if (Input.GetButtonDown("Skip")) {
 			if (Globals.skipLevels) { // quickly go through for the demo
