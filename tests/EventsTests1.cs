@@ -431,4 +431,44 @@ public class SkiingTests : EventScene
         Run(1f, Contacts);
         Assert.True(you.transform.forward.x < heading - 0.1f);
     }
+
+    [Fact]
+    public void TheBallBendsTreesAndWakesTheCrocAndTheSnowballTakesTreesAndTheSkier()
+    {
+        Load(-1);
+        GameObject snowman = null, croc = null, snowball = null;
+        Host.Build(() => {
+            snowman = Make("snowman", null, typeof(BoxCollider));
+            croc = Make("Player Croc", snowman, typeof(Croc));
+            Make("driver", croc, typeof(Animation)).GetComponent<Animation>().AddState("running", 1);
+            Make("captured", snowball = Make("snowball", null, typeof(Snowball)));
+        });
+        Run(0.1f, Contacts);
+        GameObject tree = GameObject.Find("tree");
+        Quaternion upright = tree.transform.rotation;
+        ball.SendMessage("OnTriggerEnter", tree.GetComponent<Collider>());
+        Run(0.5f, Contacts);
+        Assert.Equal(30f, Quaternion.Angle(upright, tree.transform.rotation), 1);
+        Assert.Contains("creak", ball.GetComponent<AudioSource>().played);
+        ball.SendMessage("OnTriggerExit", tree.GetComponent<Collider>());
+        Run(0.5f, Contacts);
+        Assert.Equal(0f, Quaternion.Angle(upright, tree.transform.rotation), 1);
+
+        float x = croc.transform.position.x;
+        ball.SendMessage("OnTriggerEnter", snowman.GetComponent<Collider>());
+        Run(1f, Contacts);
+        Assert.Equal(x - 10, croc.transform.position.x, 1);
+        Assert.True(Anims(croc).IsPlaying("running"));
+
+        Transform captured = snowball.transform.GetChild(0);
+        for (int i = 0; i < 10; i++) snowball.SendMessage("OnTriggerEnter", Make("tree", null, typeof(BoxCollider)).GetComponent<Collider>());
+        snowball.SendMessage("OnTriggerEnter", you.GetComponent<Collider>());
+        Assert.Equal(10, captured.childCount);
+        Assert.Same(captured, you.transform.parent);
+        Input.SetAxis("Horizontal", 1);
+        Run(1f, Contacts);
+        Assert.Equal(0f, ball.GetComponent<Rigidbody>().velocity.x, 3);
+        Assert.Equal(1 + 0.25f * Time.time, snowball.transform.localScale.x, 2);
+        Assert.Equal(1f, captured.lossyScale.x, 2);
+    }
 }

@@ -16,7 +16,8 @@ public class TreeBend : MonoBehaviour {
 	Quaternion originalRotation;
 	Quaternion targetRotation;
 
-	void Awake () {
+	// Start, not Awake: Skiing lays each tree out after Instantiate has woken it.
+	void Start () {
 		originalRotation = transform.rotation;
 		targetRotation = originalRotation;
 	}

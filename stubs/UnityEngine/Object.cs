@@ -71,7 +71,7 @@ namespace UnityEngine
                 foreach (var pair in map)
                     if (pair.Value is Component c && !(c is Transform)) RemapFields(c, map);
                 if (parent != null) copy.transform.SetParent(parent, false);
-                Host.Adopt(copy, !src.asset);
+                Host.Adopt(copy, true);
                 return map[original];
             }
             Object plain = original.ShallowCopy();
