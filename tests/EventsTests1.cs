@@ -138,6 +138,9 @@ public class HurdlesTests : EventScene
         Press("Jump");
         Run(1f, () => top = Mathf.Max(top, you.transform.position.y));
         Assert.InRange(top, 1.7f, 2.1f);
+        Globals.skipLevels = true;
+        Press("Skip");
+        Scored("Hurdles", 0);
     }
 }
 
@@ -246,6 +249,8 @@ public class DivingTests : EventScene
         Assert.Equal(new Vector3(-5.5f, 8.35f, 0), you.transform.position);
         Run(4.6f);
         Assert.Equal("shark jump 2", sharkGo.GetComponent<Animator>().currentState);
+        PressKey(KeyCode.Escape);
+        Assert.Equal("ChooseRace", Host.sceneName);
     }
 }
 
