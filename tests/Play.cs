@@ -44,13 +44,13 @@ public abstract class SceneTest
     /// <summary>Holds an axis for one frame, then lets it go for one.</summary>
     public static void Push(string axis, float value) { Input.SetAxis(axis, value); Host.Frame(); Input.SetAxis(axis, 0); Host.Frame(); }
 
-    /// <summary>Presses and lets go of a mouse button (and the "Click" and "Fire1" buttons) at a screen point.</summary>
+    /// <summary>Presses and lets go of the "Click" and "Fire1" buttons with the mouse at a screen point.</summary>
     public static void Click(Vector3 screen)
     {
         Input.SetMousePosition(screen);
-        Input.SetMouseButton(0, true); Input.SetButton("Click", true); Input.SetButton("Fire1", true);
+        Input.SetButton("Click", true); Input.SetButton("Fire1", true);
         Host.Frame();
-        Input.SetMouseButton(0, false); Input.SetButton("Click", false); Input.SetButton("Fire1", false);
+        Input.SetButton("Click", false); Input.SetButton("Fire1", false);
         Host.Frame();
     }
 

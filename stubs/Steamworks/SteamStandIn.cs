@@ -93,10 +93,8 @@ namespace Steamworks
         }
 
         /// <summary>How many times SteamUserStats.StoreStats was called.</summary>
-        public static int StoreStatsCalls { get { return storeStatsCalls; } }
 
         /// <summary>Results made but not yet delivered by SteamAPI.RunCallbacks.</summary>
-        public static int PendingCalls { get { return pending.Count; } }
 
         // ---- used by the Steam* classes ----
 

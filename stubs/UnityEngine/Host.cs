@@ -191,7 +191,6 @@ namespace UnityEngine
         static float frameTime, frameDelta;
         public static float timeSinceLevelLoad { get { return time - timeSinceLevelLoadStart; } }
         public static float realtimeSinceStartup { get { return frameTime; } }
-        public static float unscaledTime { get { return frameTime; } }
 
         internal static void Reset() { time = deltaTime = fixedTime = frameTime = frameDelta = timeSinceLevelLoadStart = 0f; frameCount = 0; fixedDeltaTime = 0.02f; timeScale = 1f; }
         internal static void Advance(float dt)
@@ -227,7 +226,6 @@ namespace UnityEngine
         // Host side.
         public static void SetKey(KeyCode key, bool down) { Set("key:" + key, down); }
         public static void SetButton(string button, bool down) { Set("button:" + button, down); }
-        public static void SetMouseButton(int button, bool down) { Set("mouse:" + button, down); }
         public static void SetAxis(string axis, float value) { axes[axis] = value; }
         public static void SetMousePosition(Vector3 position) { mouse = position; }
         public static void Type(string text) { typed += text; }
@@ -236,37 +234,27 @@ namespace UnityEngine
         // Script side.
         public static Vector3 mousePosition { get { return mouse; } }
         public static string inputString { get { return typed; } }
-        public static bool anyKey { get { return held.Count > 0; } }
         public static bool anyKeyDown { get { return held.Any(h => !before.Contains(h)) || typed.Length > 0; } }
         public static float GetAxis(string axis) { return axes.TryGetValue(axis, out float v) ? v : 0f; }
-        public static float GetAxisRaw(string axis) { return GetAxis(axis); }
         public static bool GetKey(KeyCode key) { return held.Contains("key:" + key); }
         public static bool GetKeyDown(KeyCode key) { return Down("key:" + key); }
         public static bool GetKeyUp(KeyCode key) { return Up("key:" + key); }
-        public static bool GetButton(string button) { return held.Contains("button:" + button); }
         public static bool GetButtonDown(string button) { return Down("button:" + button); }
         public static bool GetButtonUp(string button) { return Up("button:" + button); }
-        public static bool GetMouseButton(int button) { return held.Contains("mouse:" + button); }
-        public static bool GetMouseButtonDown(int button) { return Down("mouse:" + button); }
-        public static bool GetMouseButtonUp(int button) { return Up("mouse:" + button); }
         static bool Down(string what) { return held.Contains(what) && !before.Contains(what); }
         static bool Up(string what) { return !held.Contains(what) && before.Contains(what); }
     }
 
     public enum SystemLanguage { Chinese, English, French, German, Japanese, Korean, Spanish, Unknown }
-    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer }
 
     public static class Application
     {
         public static SystemLanguage systemLanguage = SystemLanguage.English;
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
         public static string persistentDataPath { get { return dataPath; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static string loadedLevelName { get { return Host.sceneName; } }
         /// <summary>The URLs the game asked to open (no browser here).</summary>
         public static readonly List<string> openedURLs = new List<string>();
         public static void LoadLevel(string name) { Host.RequestLoad(name, false); }
-        public static void LoadLevelAdditive(string name) { Host.RequestLoad(name, true); }
         public static void Quit() { Host.quit = true; Debug.Log("Application.Quit"); }
         public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("OpenURL " + url); }
     }
@@ -286,8 +274,6 @@ namespace UnityEngine
     {
         public static Display main = new Display();
         public int systemWidth = 1920, systemHeight = 1080;
-        public int renderingWidth { get { return Screen.width; } }
-        public int renderingHeight { get { return Screen.height; } }
     }
 
     public static class Debug
@@ -304,12 +290,10 @@ namespace UnityEngine
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
-    public struct Scene { public string name; }
 
     public static class SceneManager
     {
         public static void LoadScene(string name) { Host.RequestLoad(name, false); }
         public static void LoadScene(string name, LoadSceneMode mode) { Host.RequestLoad(name, mode == LoadSceneMode.Additive); }
-        public static Scene GetActiveScene() { return new Scene { name = Host.sceneName }; }
     }
 }

@@ -67,7 +67,6 @@ namespace UnityEngine
         }
         public static string GetString(string key, string defaultValue = "") { return Get(key, 's') ?? defaultValue; }
         public static bool HasKey(string key) { return All().ContainsKey(key); }
-        public static void DeleteKey(string key) { if (All().Remove(key)) Save(); }
         public static void DeleteAll() { All().Clear(); Save(); }
 
         static string Escape(string s) { return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r"); }
@@ -229,8 +228,6 @@ namespace UnityEngine.UI
         {
             readonly List<Action> listeners = new List<Action>();
             public void AddListener(Action call) { listeners.Add(call); }
-            public void RemoveListener(Action call) { listeners.Remove(call); }
-            public void RemoveAllListeners() { listeners.Clear(); }
             public void Invoke() { foreach (Action call in listeners.ToList()) call(); }
         }
 

@@ -23,7 +23,6 @@ namespace UnityEngine
         public override bool Equals(object o) { return o is Object u ? this == u : o == null && destroyed; }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
-        public int GetInstanceID() { return GetHashCode(); }
 
         public static void Destroy(Object o) { Destroy(o, 0f); }
         public static void Destroy(Object o, float t) { if (!IsNull(o)) Host.DestroyLater(o, t); }
@@ -175,7 +174,6 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindWithTag(string tag) { return Host.Live().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.Live().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
         public bool CompareTag(string t) { return tag == t; }
 
@@ -379,14 +377,10 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine c) { if (c != null) { c.done = true; routines.Remove(c); } }
         public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in routines.Where(c => c.stack.Contains(routine)).ToList()) StopCoroutine(c); }
-        public void StopAllCoroutines() { foreach (Coroutine c in routines) c.done = true; routines.Clear(); }
 
         public void Invoke(string method, float time) { invokes.Add((method, Time.time + time, -1f)); }
-        public void InvokeRepeating(string method, float time, float repeatRate) { invokes.Add((method, Time.time + time, repeatRate)); }
         public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string method) { invokes.RemoveAll(i => i.method == method); }
-        public bool IsInvoking(string method) { return invokes.Any(i => i.method == method); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

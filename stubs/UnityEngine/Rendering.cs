@@ -124,7 +124,6 @@ namespace UnityEngine
     {
         Dictionary<int, float> blendWeights = new Dictionary<int, float>();
         public void SetBlendShapeWeight(int index, float value) { blendWeights[index] = value; }
-        public float GetBlendShapeWeight(int index) { return blendWeights.TryGetValue(index, out float w) ? w : 0f; }
         internal override void OnCloned() { base.OnCloned(); blendWeights = new Dictionary<int, float>(blendWeights); }
     }
 

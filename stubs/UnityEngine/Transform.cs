@@ -20,7 +20,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
         internal string Path() { return parentTransform == null ? name : parentTransform.Path() + "/" + name; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -39,7 +38,6 @@ namespace UnityEngine
                 localScale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
             }
         }
-        public void DetachChildren() { foreach (Transform c in children.ToList()) c.SetParent(null); }
 
         public Transform Find(string path)
         {
@@ -90,7 +88,6 @@ namespace UnityEngine
             return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void Translate(Vector3 v) { Translate(v, Space.Self); }
         public void Translate(Vector3 v, Space relativeTo) { position += relativeTo == Space.Self ? TransformDirection(v) : v; }
