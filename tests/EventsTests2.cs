@@ -1,0 +1,157 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The host's part shared by the four events: animals with their "driver" and clips, and the event's start.</summary>
+public abstract class EventTest : SceneTest
+{
+    protected EventTest(int race)
+    {
+        Globals.Setup(); Globals.currentRace = race;
+        Globals.customCharacter = true; MainGame.YOUR_CAR = Globals.HIPPO;
+        Globals.restartScreen = "ChooseRace";
+    }
+
+    /// <summary>An animal at a place, with its "driver" child playing the named clips.</summary>
+    public static GameObject Animal(string name, Vector3 at, params string[] clips)
+    {
+        var go = Make(name);
+        go.transform.position = at;
+        var anim = Make("driver", go, typeof(Animation)).GetComponent<Animation>();
+        foreach (string c in clips) anim.AddState(c, 1f);
+        return go;
+    }
+
+    public static T Add<T>(GameObject go, Action<T> set) where T : Component { var c = go.AddComponent<T>(); set(c); return c; }
+    public static Text Label(string name) { return Make(name, null, typeof(Text)).GetComponent<Text>(); }
+
+    /// <summary>Runs frames until the event hands its score on (or the time runs out).</summary>
+    public static void Play(float seconds, Action eachFrame = null)
+    {
+        for (float t = 0; t < seconds && Host.sceneName != "ShowScore"; t += 1f / 60f) { eachFrame?.Invoke(); Host.Frame(); }
+    }
+
+    /// <summary>The score stored for the event and the scene that followed.</summary>
+    public static void AssertScored(int race, float score)
+    {
+        Assert.Equal("ShowScore", Host.sceneName);
+        Assert.Equal(score, Globals.levelScores[race], 4);
+        Assert.Equal(race + 1, Globals.currentRace);
+    }
+}
+
+public class TennisTests : EventTest
+{
+    GameObject you, croc, ball;
+    Text info, score;
+    bool[] inPaddle = new bool[2];
+
+    public TennisTests() : base(4)
+    {
+        Host.Build(() =>
+        {
+            var court = Make("court");
+            ball = Make("ball", court, typeof(Rigidbody), typeof(ball));
+            Add<SphereCollider>(ball, c => c.radius = 0.1f);
+            var players = new GameObject[6];
+            for (int i = 0; i < 6; i++) players[i] = Racket(Animal("Fighter " + i, new Vector3(i == Globals.HIPPO ? 0 : 8 + i, 1, -6), "standing_with_racket", "running", "hitting_ball", "backhand", "serving", "rocking"), new Vector3(2, 2, 0.6f), Vector3.forward * 0.8f);
+            you = players[Globals.HIPPO];
+            croc = Racket(Animal("croc", new Vector3(-2, 1, 5), "standing_with_racket", "running", "hitting_ball", "backhand", "serving"), new Vector3(0.6f, 2, 1.5f), Vector3.left * 0.8f);
+            croc.transform.eulerAngles = new Vector3(0, 270, 0);
+            var go = Make("Tennis", null, typeof(AudioSource), typeof(AudioSource));
+            Add<Tennis>(go, t =>
+            {
+                t.players = players; t.croc = croc; t.ball = ball; t.hitball = new AudioClip("hit", 0.2f); t.beep = new AudioClip("beep", 0.2f);
+                t.shadows = Enumerable.Range(0, 6).Select(i => Make("shadow")).ToArray();
+                t.icons = Enumerable.Range(0, 6).Select(i => new Material { name = "icon" + i }).ToArray();
+                t.yourIcon = Make("icon", null, typeof(Image)).GetComponent<Image>();
+                t.infoText = info = Label("info"); t.scoreText = score = Label("score");
+                t.net1 = Make("net1", null, typeof(MeshRenderer)); t.net2 = Make("net2", null, typeof(MeshRenderer));
+                t.pole1 = Make("pole1"); t.pole1.transform.position = new Vector3(5, 0, 0);
+                t.pole2 = Make("pole2"); t.pole2.transform.position = new Vector3(-5, 0, 0);
+            });
+        });
+    }
+
+    /// <summary>The hand bone that holds the ball and the racket, a trigger box in front.</summary>
+    static GameObject Racket(GameObject animal, Vector3 size, Vector3 offset)
+    {
+        Make("Bone_004", animal);
+        var paddle = Make("racket", animal, typeof(HitPaddle));
+        paddle.transform.localPosition = offset;
+        Add<BoxCollider>(paddle, b => { b.size = size; b.isTrigger = true; });
+        return animal;
+    }
+
+    Rigidbody Body { get { return ball.GetComponent<Rigidbody>(); } }
+
+    /// <summary>What the engine's physics raises: the ball bounces off the ground, and enters a racket's trigger.</summary>
+    void Contacts()
+    {
+        if (!Body.isKinematic && ball.transform.position.y < 0.1f && Body.velocity.y < 0)
+        {
+            Body.velocity = new Vector3(Body.velocity.x, -0.7f * Body.velocity.y, Body.velocity.z);
+            ball.SendMessage("OnCollisionEnter", new Collision());
+        }
+        GameObject[] who = { you, croc };
+        for (int i = 0; i < 2; i++)
+        {
+            var box = who[i].GetComponentInChildren<BoxCollider>();
+            Vector3 p = box.transform.InverseTransformPoint(ball.transform.position);
+            bool inside = Math.Abs(p.x) < box.size.x / 2 && Math.Abs(p.y) < box.size.y / 2 && Math.Abs(p.z) < box.size.z / 2;
+            if (inside && !inPaddle[i]) box.SendMessage("OnTriggerEnter", ball.GetComponent<Collider>());
+            inPaddle[i] = inside;
+        }
+    }
+
+    void Frames(float seconds) { Play(seconds, Contacts); }
+
+    /// <summary>Walks sideways to x (the stick held toward it), then waits for the serve or rally to settle.</summary>
+    void WalkTo(float x)
+    {
+        for (int i = 0; i < 120 && Math.Abs(you.transform.position.x - x) > 0.15f; i++) { Input.SetAxis("Horizontal", Math.Sign(x - you.transform.position.x)); Frames(1f / 60f); }
+        Input.SetAxis("Horizontal", 0);
+    }
+
+    void Serve(float fromX) { WalkTo(fromX); TapButton("Jump"); Frames(3f); }
+
+    [Fact]
+    public void AcesFromTheRightCornerAndMissedServesEndFiveFour()
+    {
+        Frames(2f);
+        Assert.Equal("Your Serve", info.text);
+        for (int point = 0; point < 4; point++)
+        {
+            Serve(4.8f);             // an ace: the croc can't reach it, it bounces twice on its side
+            WalkTo(-4.5f); Frames(3f); // the croc's serve passes you by and bounces twice on your side
+        }
+        Assert.Equal("4 - 4", score.text);
+        Serve(4.8f);
+        Assert.Equal("You win!", info.text);
+        Frames(3.5f);
+        AssertScored(4, 0.6f);
+    }
+
+    [Fact]
+    public void AWideServeIsOutAndEachRacketHitsOnlyTowardTheOtherSide()
+    {
+        Frames(2f);
+        var racket = you.GetComponentInChildren<HitPaddle>().gameObject;
+        racket.SendMessage("OnTriggerEnter", ball.GetComponent<Collider>());
+        Assert.True(Body.isKinematic);                  // no rally yet: a touch does nothing
+        WalkTo(-4f); TapButton("Jump"); Frames(0.8f);
+        Assert.Equal("Out! My Serve", info.text);       // wide of the croc's half...
+        Assert.Equal("0 - 0", score.text);
+        Frames(0.8f);
+        Assert.Equal("0 - 1", score.text);              // ...its point on the next bounce
+        WalkTo(1.15f);                                  // in the way of the croc's serve
+        for (int i = 0; i < 300 && (Body.isKinematic || Body.velocity.z <= 0); i++) Frames(1f / 60f);
+        Assert.Equal(10f, Body.velocity.z, 3);          // returned
+        Frames(0.05f);
+        Vector3 v = Body.velocity;
+        racket.SendMessage("OnTriggerEnter", ball.GetComponent<Collider>());
+        Assert.Equal(v, Body.velocity);                 // a second touch on the way out is refused
+    }
+}
