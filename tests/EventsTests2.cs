@@ -155,3 +155,91 @@ public class TennisTests : EventTest
         Assert.Equal(v, Body.velocity);                 // a second touch on the way out is refused
     }
 }
+
+public class TrampoliningTests : EventTest
+{
+    GameObject you, sign1, sign2, stars;
+    AudioSource pings;
+    Material[] moves = { new Material { name = "flip" }, new Material { name = "spin" }, new Material { name = "twist" } };
+    Text score, jumpText;
+
+    public TrampoliningTests() : base(5)
+    {
+        Host.Build(() =>
+        {
+            MakeCamera("Main Camera", true, false);
+            var players = new GameObject[6];
+            for (int i = 0; i < 6; i++) players[i] = Animal("Fighter " + i, new Vector3(i * 2 - 5, 0, 3), i == Globals.HIPPO ? "jumping" : "holding_trampoline");
+            you = players[Globals.HIPPO];
+            you.transform.position = new Vector3(0, 2.6f, 0);
+            you.transform.eulerAngles = new Vector3(0, 180, 0);
+            (stars = Make("stars", you)).SetActive(false);
+            sign1 = Sign("sign1"); sign2 = Sign("sign2");
+            var go = Make("Trampolining", null, typeof(AudioSource), typeof(AudioSource));
+            pings = go.GetComponents<AudioSource>()[1];
+            Add<Trampolining>(go, t =>
+            {
+                t.players = players; t.turn_mat = moves; t.sign1 = sign1; t.sign2 = sign2;
+                t.sky = Make("sky", null, typeof(MeshRenderer));
+                t.trampoline = Make("trampoline", null, typeof(SkinnedMeshRenderer));
+                t.scoreText = score = Label("score"); t.jumpText = jumpText = Label("jumps");
+                t.boing = new AudioClip("boing", 0.5f); t.ping = new AudioClip("ping", 0.2f);
+            });
+        });
+    }
+
+    GameObject Sign(string name)
+    {
+        var go = Make(name, null, typeof(MeshRenderer));
+        go.GetComponent<Renderer>().sharedMaterials = new[] { new Material(), moves[0] };
+        return go;
+    }
+
+    /// <summary>The move sign 1 asks for: 0 flip (forward stick), 1 spin (sideways), 2 twist (third axis).</summary>
+    int Asked() { return Array.FindIndex(moves, m => sign1.GetComponent<Renderer>().sharedMaterials[1].name.StartsWith(m.name)); }
+
+    /// <summary>
+    /// Bounces, each time holding the stick for the asked move the given number of fixed steps on the
+    /// way up (35 steps a turn), until the event ends or the bounces are done.
+    /// </summary>
+    float lastY = 10;
+    int done;
+    void Bounce(int bounces, Func<int, int> steps)
+    {
+        string[] axes = { "Vertical", "Horizontal", "Axis3" };
+        int hold = 0, axis = 0;
+        bounces += done;
+        for (int i = 0; i < 10000 && Host.sceneName != "ShowScore"; i++)
+        {
+            float y = you.transform.position.y;
+            if (lastY < 2.5f && y >= 2.5f)
+            {
+                if (done++ == bounces) return;
+                axis = Asked(); hold = steps(done);
+            }
+            lastY = y;
+            Input.SetAxis(axes[axis], hold-- > 0 ? 1 : 0);
+            Host.Frame(0.02f);
+        }
+    }
+
+    [Fact]
+    public void TwoOfTheAskedMovesEveryBounceScoreFifteenAJump()
+    {
+        Bounce(99, n => 70);
+        AssertScored(5, 33 * 15 / (15f * 35));
+    }
+
+    [Fact]
+    public void EachAskedMoveLightsASignAndPaysOnTheLandingAHeadFirstLandingSeesStars()
+    {
+        Bounce(3, n => 35 * (n - 1));   // no move, one flip, two flips
+        Assert.Equal("25", score.text);  // 0 + 10 + 15
+        Assert.Equal(3, pings.played.Count);
+        Assert.Equal("Jumps 4", jumpText.text);
+        Assert.Equal(1, Asked());        // after three proper jumps the signs ask for a spin
+        Bounce(1, n => 17);              // half a spin: lands on its head
+        Assert.True(stars.activeSelf);
+        Assert.Equal("25", score.text);
+    }
+}
