@@ -243,3 +243,93 @@ public class TrampoliningTests : EventTest
         Assert.Equal("25", score.text);
     }
 }
+
+public class PoleVaultTests : EventTest
+{
+    GameObject you, bar, mat;
+    Text stars, center, rounds;
+
+    public PoleVaultTests() : base(6)
+    {
+        Host.Build(() =>
+        {
+            var players = new GameObject[6];
+            for (int i = 0; i < 6; i++)
+            {
+                players[i] = Animal("Fighter " + i, new Vector3(-11 - 3 * i, 0.74f, 3.2f + i), i == Globals.HIPPO ? new[] { "running_with_pole", "running", "hands_up" } : new[] { "rocking" });
+                players[i].transform.eulerAngles = new Vector3(0, 90, 0);
+                players[i].AddComponent<BoxCollider>();
+                var stick = Make("pole stick", players[i]);
+                stick.transform.localPosition = Vector3.up;
+                Make("pole vault", stick, typeof(SkinnedMeshRenderer));
+                Make("end", stick).transform.localPosition = new Vector3(0, 5, 0);
+                Make("bent end", stick).transform.localPosition = new Vector3(0, 3, 0);
+            }
+            you = players[Globals.HIPPO];
+            bar = Make("cross beam", null, typeof(Rigidbody));
+            bar.transform.position = new Vector3(23, 3.37f, 3.2f);
+            bar.GetComponent<Rigidbody>().useGravity = false;   // resting on its holders
+            mat = Make("mat", null, typeof(BoxCollider), typeof(MatCollider));
+            var cam = MakeCamera("Main Camera", true, false);
+            Add<PoleFollow>(cam.gameObject, f => f.owner = players[0]);
+            var fade = Make("fade", null, typeof(FadeToBlack)).GetComponent<FadeToBlack>();
+            fade.quad = Make("quad", fade.gameObject, typeof(MeshRenderer));
+            Add<PoleVault>(Make("PoleVault", null, typeof(AudioSource), typeof(AudioSource)), p =>
+            {
+                p.players = players; p.crossBeam = bar; p.maincamera = cam; p.fadeToBlack = fade;
+                p.rightPoleHolder = new[] { 3f, 3.5f, 4f }.Select(y => { var h = Make("holder"); h.transform.position = new Vector3(23, y, 5); return h; }).ToArray();
+                p.stars = stars = Label("stars"); p.centerText = center = Label("center"); p.roundsText = rounds = Label("rounds");
+                p.faultSound = new AudioClip("fault", 1); p.ping = new AudioClip("ping", 0.2f); p.footstep = new AudioClip("step", 0.1f);
+            });
+        });
+    }
+
+    GameObject tip;
+    GameObject Tip { get { return tip ?? (tip = Globals.GetChild(you, "end")); } }
+
+    /// <summary>
+    /// One run: the pole levelled, then carried to the mark and lowered into the box (no mark: never
+    /// lowered), then on to the end of the track and the fade to the next round.
+    /// </summary>
+    void Run(float mark)
+    {
+        Input.SetAxis("Vertical", -1);
+        for (int i = 0; i < 500 && Tip.transform.position.y > you.transform.position.y + 1; i++) Host.Frame(0.02f);
+        Input.SetAxis("Vertical", 0);
+        for (int i = 0; i < 1000 && you.transform.position.x < mark; i++) Host.Frame(0.02f);
+        Input.SetAxis("Vertical", -1);
+        Host.Run(2f, 0.02f);
+        Input.SetAxis("Vertical", 0);
+        for (int i = 0; i < 3000 && you.transform.position.x < 60; i++) Host.Frame(0.02f);
+        Host.Run(2.5f, 0.02f);
+    }
+
+    [Fact]
+    public void TwoClearedBarsOfThreeScoreTwoThirds()
+    {
+        Run(10); Run(10); Run(float.MaxValue);
+        Assert.Equal("★ ★     ", stars.text);
+        AssertScored(6, 2 / 3f);
+    }
+
+    [Fact]
+    public void AKnockedBarFailsTheRoundTheNextBarIsHigherAndOnlyAFighterBouncesOnTheMat()
+    {
+        Host.Frame(0.02f);
+        bar.GetComponent<Rigidbody>().velocity = new Vector3(2, -4, 0);   // knocked off its holders
+        Run(10);
+        Assert.Equal(new string(' ', 12), stars.text);
+        Assert.Equal("2/3", rounds.text);
+        Assert.Equal(3.867f, bar.transform.position.y, 3);                   // back up, on the second holder
+        Assert.Equal(Vector3.zero, bar.GetComponent<Rigidbody>().velocity);
+        mat.SendMessage("OnCollisionEnter", new Collision(mat.GetComponent<Collider>()));
+        Host.Run(0.2f, 0.02f);
+        Assert.Equal(0.74f, you.transform.position.y, 3);
+        mat.SendMessage("OnCollisionEnter", new Collision(you.GetComponent<Collider>()));
+        Host.Run(0.2f, 0.02f);
+        Assert.True(you.transform.position.y > 1);
+        mat.SendMessage("OnCollisionExit", new Collision(you.GetComponent<Collider>()));
+        Host.Run(3f, 0.02f);
+        Assert.Equal(0.74f, you.transform.position.y, 3);
+    }
+}
