@@ -333,3 +333,107 @@ public class PoleVaultTests : EventTest
         Assert.Equal(0.74f, you.transform.position.y, 3);
     }
 }
+
+public class GymnasticsTests : EventTest
+{
+    GameObject you, croc, path;
+    Text cards;
+
+    public GymnasticsTests() : base(7)
+    {
+        Host.Build(() =>
+        {
+            var players = new GameObject[6];
+            for (int i = 0; i < 6; i++) players[i] = Animal("Fighter " + i, new Vector3(i, 0.74f, -12), "running", "standing_gymnastics", "running_with_sticks", "driving");
+            you = players[Globals.HIPPO];
+            croc = Make("king croc", null, typeof(Animation));
+            croc.transform.position = new Vector3(0, 0, -15);
+            foreach (string c in new[] { "running", "pushing" }) croc.GetComponent<Animation>().AddState(c, 1);
+            Add<Gymnastics>(Make("Gymnastics", null, typeof(AudioSource), typeof(AudioSource), typeof(AudioSource)), g =>
+            {
+                g.players = players; g.kingCroc = croc; g.pathHolder = path = Make("path");
+                g.corners = new[] { -1, 1 }.SelectMany(x => new[] { -1, 1 }.Select(z => Make("corner", null, typeof(MeshRenderer)))).ToArray();
+                for (int i = 0; i < 4; i++) g.corners[i].transform.position = new Vector3(i < 2 ? -10 : 10, 0, i % 2 == 0 ? -10 : 10);
+                g.dot = Host.Prefab(Make("dot"));
+                g.flagObject = Host.Prefab(Make("flag", null, typeof(MeshRenderer)));
+                g.Xs = cards = Label("Xs");
+                g.ping = new AudioClip("ping", 0.2f); g.redCardSound = new AudioClip("red card", 0.5f);
+                g.footstep = new AudioClip("step", 0.1f); g.crocKillSound = new AudioClip("kill", 1);
+            });
+        });
+    }
+
+    GameObject Flag { get { return path.transform.Cast<Transform>().Last().gameObject; } }
+
+    /// <summary>Runs toward a point, swerving away from the croc when it is near, until done (or the time is up).</summary>
+    void RunTo(Func<Vector3> target, Func<bool> done, float seconds = 5)
+    {
+        for (float t = 0; t < seconds && !done() && Host.sceneName != "ShowScore"; t += 0.02f)
+        {
+            Vector3 d = target() - you.transform.position, c = you.transform.position - croc.transform.position;
+            d.y = c.y = 0;
+            d = d.normalized + (c.magnitude < 4 ? c.normalized * 1.5f : Vector3.zero);
+            Input.SetAxis("Horizontal", d.x); Input.SetAxis("Vertical", d.z);
+            Host.Frame(0.02f);
+        }
+        Input.SetAxis("Horizontal", 0); Input.SetAxis("Vertical", 0);
+    }
+
+    void ReachFlag() { GameObject flag = Flag; RunTo(() => flag.transform.position, () => !flag); }
+    bool OffMat() { Vector3 p = you.transform.position; return Math.Abs(p.x) > 10 || Math.Abs(p.z) > 10; }
+
+    /// <summary>Steps off the mat and back, heading away from the flag so as not to reach it.</summary>
+    void StepOff()
+    {
+        Vector3 away = you.transform.position - Flag.transform.position;
+        away.y = 0;
+        RunTo(() => you.transform.position + away, OffMat);
+        RunTo(() => you.transform.position - away, () => !OffMat());
+    }
+
+    [Fact]
+    public void FourFlagsThenThreeStepsOffTheMatScoreTanhOfAFifth()
+    {
+        Host.Frame(0.02f);
+        for (int i = 0; i < 4; i++) ReachFlag();
+        for (int i = 0; i < 3; i++) StepOff();
+        Assert.Equal(" X X X", cards.text);
+        Play(3.5f);
+        AssertScored(7, (float)Math.Tanh(4 / 20.0));
+    }
+
+    [Fact]
+    public void TheFirstFlagHasNoClockALateFlagIsARedCardAndTheCrocEndsIt()
+    {
+        croc.transform.position = new Vector3(0, 0, -30);   // far off: it comes only at the end
+        Host.Run(3.5f, 0.02f);
+        ReachFlag();
+        Assert.Equal("", cards.text);
+        Host.Run(3.5f, 0.02f);
+        Assert.Equal(Color.red, Flag.GetComponent<Renderer>().material.color);
+        ReachFlag();
+        Assert.Equal(" X", cards.text);
+        Play(60);                        // standing still: the croc gets you
+        AssertScored(7, (float)Math.Tanh(1 / 20.0));
+    }
+}
+
+public class LeavingAnEventTests
+{
+    [Theory]
+    [InlineData(4)]
+    [InlineData(5)]
+    [InlineData(6)]
+    [InlineData(7)]
+    public void EscapeGoesBackToTheRestartScreenWithNoScore(int race)
+    {
+        Func<EventTest>[] events = { () => new TennisTests(), () => new TrampoliningTests(), () => new PoleVaultTests(), () => new GymnasticsTests() };
+        events[race - 4]();
+        Globals.restartScreen = "ChooseType";
+        Host.Run(0.5f, 0.02f);
+        SceneTest.Tap(KeyCode.Escape);
+        Assert.Equal("ChooseType", Host.sceneName);
+        Assert.Equal(race, Globals.currentRace);
+        Assert.Equal(0f, Globals.levelScores[race]);
+    }
+}
