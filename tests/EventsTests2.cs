@@ -108,7 +108,7 @@ public class TennisTests : EventTest
 
     void Frames(float seconds) { Play(seconds, Contacts); }
 
-    /// <summary>Walks sideways to x (the stick held toward it), then waits for the serve or rally to settle.</summary>
+    /// <summary>Walks sideways to x, the stick held toward it.</summary>
     void WalkTo(float x)
     {
         for (int i = 0; i < 120 && Math.Abs(you.transform.position.x - x) > 0.15f; i++) { Input.SetAxis("Horizontal", Math.Sign(x - you.transform.position.x)); Frames(1f / 60f); }
@@ -124,8 +124,8 @@ public class TennisTests : EventTest
         Assert.Equal("Your Serve", info.text);
         for (int point = 0; point < 4; point++)
         {
-            Serve(4.8f);             // an ace: the croc can't reach it, it bounces twice on its side
-            WalkTo(-4.5f); Frames(3f); // the croc's serve passes you by and bounces twice on your side
+            Serve(4.8f);                 // an ace: the croc can't reach it, it bounces twice on its side
+            WalkTo(-4.5f); Frames(3f);   // the croc's serve passes you by and bounces twice on your side
         }
         Assert.Equal("4 - 4", score.text);
         Serve(4.8f);
@@ -140,7 +140,7 @@ public class TennisTests : EventTest
         Frames(2f);
         var racket = you.GetComponentInChildren<HitPaddle>().gameObject;
         racket.SendMessage("OnTriggerEnter", ball.GetComponent<Collider>());
-        Assert.True(Body.isKinematic);                  // no rally yet: a touch does nothing
+        Assert.Equal(Vector3.zero, Body.velocity);      // no rally yet: a touch does nothing
         WalkTo(-4f); TapButton("Jump"); Frames(0.8f);
         Assert.Equal("Out! My Serve", info.text);       // wide of the croc's half...
         Assert.Equal("0 - 0", score.text);
@@ -198,12 +198,13 @@ public class TrampoliningTests : EventTest
     /// <summary>The move sign 1 asks for: 0 flip (forward stick), 1 spin (sideways), 2 twist (third axis).</summary>
     int Asked() { return Array.FindIndex(moves, m => sign1.GetComponent<Renderer>().sharedMaterials[1].name.StartsWith(m.name)); }
 
+    float lastY = 10;
+    int done;
+
     /// <summary>
     /// Bounces, each time holding the stick for the asked move the given number of fixed steps on the
     /// way up (35 steps a turn), until the event ends or the bounces are done.
     /// </summary>
-    float lastY = 10;
-    int done;
     void Bounce(int bounces, Func<int, int> steps)
     {
         string[] axes = { "Vertical", "Horizontal", "Axis3" };
@@ -316,7 +317,8 @@ public class PoleVaultTests : EventTest
     public void AKnockedBarFailsTheRoundTheNextBarIsHigherAndOnlyAFighterBouncesOnTheMat()
     {
         Host.Frame(0.02f);
-        bar.GetComponent<Rigidbody>().velocity = new Vector3(2, -4, 0);   // knocked off its holders
+        bar.transform.position = new Vector3(24, 0.2f, 3);                  // knocked off its holders
+        bar.GetComponent<Rigidbody>().velocity = new Vector3(1, 0, 0);
         Run(10);
         Assert.Equal(new string(' ', 12), stars.text);
         Assert.Equal("2/3", rounds.text);
@@ -337,6 +339,7 @@ public class PoleVaultTests : EventTest
 public class GymnasticsTests : EventTest
 {
     GameObject you, croc, path;
+    GameObject[] corners;
     Text cards;
 
     public GymnasticsTests() : base(7)
@@ -352,8 +355,8 @@ public class GymnasticsTests : EventTest
             Add<Gymnastics>(Make("Gymnastics", null, typeof(AudioSource), typeof(AudioSource), typeof(AudioSource)), g =>
             {
                 g.players = players; g.kingCroc = croc; g.pathHolder = path = Make("path");
-                g.corners = new[] { -1, 1 }.SelectMany(x => new[] { -1, 1 }.Select(z => Make("corner", null, typeof(MeshRenderer)))).ToArray();
-                for (int i = 0; i < 4; i++) g.corners[i].transform.position = new Vector3(i < 2 ? -10 : 10, 0, i % 2 == 0 ? -10 : 10);
+                g.corners = corners = Enumerable.Range(0, 4).Select(i => Make("corner", null, typeof(MeshRenderer))).ToArray();
+                for (int i = 0; i < 4; i++) corners[i].transform.position = new Vector3(i < 2 ? -10 : 10, 0, i % 2 == 0 ? -10 : 10);
                 g.dot = Host.Prefab(Make("dot"));
                 g.flagObject = Host.Prefab(Make("flag", null, typeof(MeshRenderer)));
                 g.Xs = cards = Label("Xs");
@@ -415,6 +418,22 @@ public class GymnasticsTests : EventTest
         Assert.Equal(" X", cards.text);
         Play(60);                        // standing still: the croc gets you
         AssertScored(7, (float)Math.Tanh(1 / 20.0));
+    }
+
+    void Visit(GameObject c) { RunTo(() => c.transform.position, () => Vector3.Distance(you.transform.position, c.transform.position) < 2.5f); Host.Frame(0.02f); }
+    GameObject Lit() { return corners.Single(c => c.GetComponent<Renderer>().material.color.Equals(Color.yellow)); }
+
+    [Fact]
+    public void TheLitCornersVisitedInTheirOrderLightANewSequence()
+    {
+        croc.transform.position = new Vector3(0, 0, -30);
+        var shown = new System.Collections.Generic.List<GameObject>();
+        for (int i = 0; i < 60; i++) { Host.Frame(0.02f); if (shown.LastOrDefault() != Lit()) shown.Add(Lit()); }
+        Assert.Equal(3, shown.Count);                    // three corners lit one after another, the last stays lit
+        Visit(shown[1]);                                 // out of turn: nothing happens
+        Assert.Same(shown[2], Lit());
+        foreach (GameObject c in shown) Visit(c);
+        Assert.NotSame(shown[2], Lit());                 // a new sequence starts on another corner
     }
 }
 
