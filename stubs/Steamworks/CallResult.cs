@@ -24,9 +24,6 @@ namespace Steamworks
             m_Func = func;
         }
 
-        /// <summary>The call this waits for; 0 when nothing is pending.</summary>
-        public SteamAPICall_t Handle { get { return m_hAPICall; } }
-
         /// <summary>
         /// Waits for hAPICall instead of any earlier call. A null func keeps the current handler.
         /// </summary>
@@ -38,11 +35,6 @@ namespace Steamworks
             m_hAPICall = hAPICall;
             if (hAPICall.m_SteamAPICall != 0)
                 SteamStandIn.Register(hAPICall.m_SteamAPICall, this);
-        }
-
-        public bool IsActive()
-        {
-            return m_hAPICall.m_SteamAPICall != 0;
         }
 
         public void Cancel()

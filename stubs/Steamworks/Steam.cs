@@ -119,17 +119,9 @@ namespace Steamworks
             return pchName != null;
         }
 
+        /// <summary>The achievements are kept in memory as they are set; there is nothing more to send.</summary>
         public static bool StoreStats()
         {
-            SteamStandIn.StoreStats();
-            return true;
-        }
-
-        /// <summary>There are no numeric stats; with bAchievementsToo all achievements are cleared.</summary>
-        public static bool ResetAllStats(bool bAchievementsToo)
-        {
-            if (bAchievementsToo)
-                SteamStandIn.ClearAchievements();
             return true;
         }
     }

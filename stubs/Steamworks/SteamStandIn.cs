@@ -33,7 +33,6 @@ namespace Steamworks
         static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
         static ulong nextId = 1;
         static long nextOrder = 1;
-        static int storeStatsCalls;
 
         // ---- test side ----
 
@@ -46,7 +45,6 @@ namespace Steamworks
             pending.Clear();
             waiting.Clear();
             achievements.Clear();
-            storeStatsCalls = 0;
             PersonaName = "Player";
             SteamApps.subscribedForTests = false;
         }
@@ -91,10 +89,6 @@ namespace Steamworks
             Board b = boards.Find(x => x.name == leaderboardName);
             return b == null ? 0 : RankOf(b, user.m_SteamID);
         }
-
-        /// <summary>How many times SteamUserStats.StoreStats was called.</summary>
-
-        /// <summary>Results made but not yet delivered by SteamAPI.RunCallbacks.</summary>
 
         // ---- used by the Steam* classes ----
 
@@ -179,14 +173,11 @@ namespace Steamworks
         internal static SteamAPICall_t Upload(SteamLeaderboard_t h, ELeaderboardUploadScoreMethod method, int score)
         {
             LeaderboardScoreUploaded_t r = new LeaderboardScoreUploaded_t();
-            r.m_hSteamLeaderboard = h;
-            r.m_nScore = score;
             Board b = ById(h);
             if (b == null)
                 return Queue(r);    // m_bSuccess = 0
             ulong me = LocalUser.m_SteamID;
             r.m_bSuccess = 1;
-            r.m_nGlobalRankPrevious = RankOf(b, me);
             Entry e = b.entries.Find(x => x.user == me);
             bool change = e == null || (method == ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate
                 ? score != e.score : Better(b, score, e.score));
@@ -195,15 +186,12 @@ namespace Steamworks
                 e.score = score;
                 e.order = nextOrder++;
             }
-            r.m_bScoreChanged = (byte)(change ? 1 : 0);
-            r.m_nGlobalRankNew = RankOf(b, me);
             return Queue(r);
         }
 
         internal static SteamAPICall_t Download(SteamLeaderboard_t h, ELeaderboardDataRequest request, int start, int end)
         {
             LeaderboardScoresDownloaded_t r = new LeaderboardScoresDownloaded_t();
-            r.m_hSteamLeaderboard = h;
             List<LeaderboardEntry_t> got = new List<LeaderboardEntry_t>();
             Board b = ById(h);
             if (b != null) {
@@ -250,8 +238,5 @@ namespace Steamworks
             return achievements.TryGetValue(name, out a) && a;
         }
 
-        internal static void StoreStats() { storeStatsCalls++; }
-
-        internal static void ClearAchievements() { achievements.Clear(); }
     }
 }

@@ -8,7 +8,6 @@ namespace Steamworks
         public uint m_AppId;
         public AppId_t(uint value) { m_AppId = value; }
         public static explicit operator AppId_t(uint value) { return new AppId_t(value); }
-        public static explicit operator uint(AppId_t id) { return id.m_AppId; }
         public override string ToString() { return m_AppId.ToString(); }
     }
 
@@ -17,9 +16,6 @@ namespace Steamworks
         public ulong m_SteamID;
         public CSteamID(ulong id) { m_SteamID = id; }
         public static explicit operator CSteamID(ulong id) { return new CSteamID(id); }
-        public static explicit operator ulong(CSteamID id) { return id.m_SteamID; }
-        public static bool operator ==(CSteamID a, CSteamID b) { return a.m_SteamID == b.m_SteamID; }
-        public static bool operator !=(CSteamID a, CSteamID b) { return a.m_SteamID != b.m_SteamID; }
         public bool Equals(CSteamID other) { return m_SteamID == other.m_SteamID; }
         public override bool Equals(object obj) { return obj is CSteamID && Equals((CSteamID)obj); }
         public override int GetHashCode() { return m_SteamID.GetHashCode(); }
@@ -52,7 +48,6 @@ namespace Steamworks
     public struct UGCHandle_t
     {
         public ulong m_UGCHandle;
-        public UGCHandle_t(ulong value) { m_UGCHandle = value; }
         public override string ToString() { return m_UGCHandle.ToString(); }
     }
 
@@ -74,16 +69,10 @@ namespace Steamworks
     public struct LeaderboardScoreUploaded_t
     {
         public byte m_bSuccess;
-        public SteamLeaderboard_t m_hSteamLeaderboard;
-        public int m_nScore;
-        public byte m_bScoreChanged;
-        public int m_nGlobalRankNew;
-        public int m_nGlobalRankPrevious;   // 0 when the user had no entry before
     }
 
     public struct LeaderboardScoresDownloaded_t
     {
-        public SteamLeaderboard_t m_hSteamLeaderboard;
         public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries;
         public int m_cEntryCount;
     }
@@ -97,15 +86,11 @@ namespace Steamworks
 
     public enum ELeaderboardDisplayType
     {
-        k_ELeaderboardDisplayTypeNone = 0,
         k_ELeaderboardDisplayTypeNumeric = 1,
-        k_ELeaderboardDisplayTypeTimeSeconds = 2,
-        k_ELeaderboardDisplayTypeTimeMilliSeconds = 3,
     }
 
     public enum ELeaderboardUploadScoreMethod
     {
-        k_ELeaderboardUploadScoreMethodNone = 0,
         k_ELeaderboardUploadScoreMethodKeepBest = 1,
         k_ELeaderboardUploadScoreMethodForceUpdate = 2,
     }
@@ -115,6 +100,5 @@ namespace Steamworks
         k_ELeaderboardDataRequestGlobal = 0,
         k_ELeaderboardDataRequestGlobalAroundUser = 1,
         k_ELeaderboardDataRequestFriends = 2,
-        k_ELeaderboardDataRequestUsers = 3,
     }
 }

@@ -95,7 +95,7 @@ namespace UnityEngine
             {
                 if (!b.gameObject.activeInHierarchy || b.destroyed) continue;
                 if (!b.awoken) { b.awoken = true; b.Message("Awake"); }
-                if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) { b.enabledOnce = true; b.Message("OnEnable"); }
+                if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) { b.Message("OnEnable"); }
             }
         }
 
@@ -129,12 +129,6 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Running())
             {
                 if (!b.isActiveAndEnabled) continue;
-                foreach (var inv in b.invokes.Where(i => i.at <= Time.time).ToList())
-                {
-                    b.invokes.Remove(inv);
-                    if (inv.repeat >= 0f) b.invokes.Add((inv.method, inv.at + Math.Max(inv.repeat, 1e-4f), inv.repeat));
-                    b.Message(inv.method);
-                }
                 foreach (Coroutine c in b.routines.ToList())
                     if (!c.done && !(c.waitFor is WaitForEndOfFrame) && b.isActiveAndEnabled) Step(b, c);
             }
@@ -160,7 +154,6 @@ namespace UnityEngine
         /// <summary>Moves a coroutine on to its next yield, unless what it waits for is still pending.</summary>
         internal static void Step(MonoBehaviour owner, Coroutine c, bool endOfFrameNow = false)
         {
-            if (c.waitFor is WaitForSeconds w && w.until > Time.time) return;
             if (c.waitFor is Coroutine inner && !inner.done) return;
             if (c.waitFor is WaitForEndOfFrame && !endOfFrameNow) return;
             while (c.stack.Count > 0)
@@ -169,7 +162,6 @@ namespace UnityEngine
                 if (!top.MoveNext()) { c.stack.Pop(); continue; }
                 object y = top.Current;
                 if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
-                if (y is WaitForSeconds ws) ws.until = Time.time + ws.seconds;
                 if (y is WaitForEndOfFrame) endOfFrame.Add((owner, c));
                 c.waitFor = y;
                 return;
@@ -207,9 +199,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space, LeftShift, RightShift, LeftControl, UpArrow, DownArrow, LeftArrow, RightArrow,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, Mouse0, Mouse1
+        Escape, Space, LeftShift, R
     }
 
     /// <summary>What the player presses. The host sets the state before a frame; Down and Up are this frame's changes.</summary>
@@ -245,7 +235,7 @@ namespace UnityEngine
         static bool Up(string what) { return !held.Contains(what) && before.Contains(what); }
     }
 
-    public enum SystemLanguage { Chinese, English, French, German, Japanese, Korean, Spanish, Unknown }
+    public enum SystemLanguage { Chinese, English, French, Japanese, Korean }
 
     public static class Application
     {
@@ -283,13 +273,12 @@ namespace UnityEngine
         public static void Log(object message) { output(message?.ToString() ?? "Null"); }
         public static void LogWarning(object message) { output("Warning: " + message); }
         public static void LogError(object message) { output("Error: " + message); }
-        public static void DrawLine(Vector3 from, Vector3 to, Color color) { }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Additive }
 
     public static class SceneManager
     {

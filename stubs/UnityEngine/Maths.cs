@@ -14,11 +14,8 @@ namespace UnityEngine
         public static Vector2 zero => new Vector2(0, 0);
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 
         public static bool operator ==(Vector2 a, Vector2 b) => (a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y) < 9.99999944E-11f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
@@ -179,7 +176,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap360(ex), Wrap360(ey), Wrap360(ez));
             }
-            set { this = Euler(value); }
         }
 
         static float Wrap360(double radians)
@@ -338,10 +334,6 @@ namespace UnityEngine
                 (xz - wy) * v.x + (yz + wx) * v.y + (1 - (xx + yy)) * v.z);
         }
 
-        // Approximate equality, as in Unity (q and -q compare unequal).
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 1f - 1e-6f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
         public override bool Equals(object o) => o is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w;
         public override int GetHashCode() => HashCode.Combine(x, y, z, w);
 
@@ -411,13 +403,6 @@ namespace UnityEngine
                 m20 = c0.z, m21 = c1.z, m22 = c2.z, m23 = pos.z,
                 m33 = 1
             };
-        }
-
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            Vector3 r = MultiplyPoint3x4(p);
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            return w == 0 ? r : r / w;
         }
 
         public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
@@ -509,7 +494,6 @@ namespace UnityEngine
         public static int Min(int a, int b) => a < b ? a : b;
 
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => v < 0f ? 0f : v > 1f ? 1f : v;
 
         // Blends a to b by t clamped to [0, 1].

@@ -15,19 +15,17 @@ namespace UnityEngine
     public class Canvas : Behaviour { }
 
     /// <summary>Screen.orientation's values (Screen itself is the host's).</summary>
-    public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { AutoRotation }
 
     /// <summary>Saved settings: one "key TAB type TAB value" line each (type i, f or s), written on each change.</summary>
     public static class PlayerPrefs
     {
-        static string file;
         static Dictionary<string, (char type, string value)> values;
 
-        /// <summary>Host side: the file the values live in (playerprefs.txt in the app's folder unless set).</summary>
+        /// <summary>Host side: the file the values live in (playerprefs.txt in the app's folder).</summary>
         public static string path
         {
-            get { return file ?? System.IO.Path.Combine(Application.persistentDataPath, "playerprefs.txt"); }
-            set { file = value; values = null; }
+            get { return System.IO.Path.Combine(Application.persistentDataPath, "playerprefs.txt"); }
         }
 
         static Dictionary<string, (char type, string value)> All()
@@ -87,10 +85,7 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset() : this(string.Empty) { }
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? string.Empty); }
         internal TextAsset(string name, byte[] bytes) { this.name = name; data = bytes; }
-        public byte[] bytes { get { return (byte[])data.Clone(); } }
         public string text { get { using (var r = new StreamReader(new MemoryStream(data), Encoding.UTF8, true)) return r.ReadToEnd(); } }
         public override string ToString() { return text; }
     }
@@ -178,21 +173,19 @@ namespace UnityEngine
         internal static void Reset() { isServer = isClient = false; sendRate = 15f; }
     }
     public enum RPCMode { Server, Others, All }
-    public enum NetworkDisconnection { LostConnection, Disconnected }
+    public enum NetworkDisconnection { }
     public struct NetworkPlayer { }
 
     // Inspector attributes.
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class TextAreaAttribute : Attribute
     {
-        public readonly int minLines, maxLines;
-        public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
+        public TextAreaAttribute(int minLines, int maxLines) { }
     }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExecuteInEditMode : Attribute { }
@@ -262,7 +255,5 @@ namespace UnityEngine.EventSystems
                 return selected;
             }
         }
-
-        public void SetSelectedGameObject(GameObject selection) { firstApplied = true; selected = selection; }
     }
 }

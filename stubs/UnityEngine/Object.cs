@@ -49,17 +49,16 @@ namespace UnityEngine
         internal Object ShallowCopy() { Object o = (Object)MemberwiseClone(); o.destroyed = false; o.dontDestroy = false; return o; }
         internal virtual void OnCloned() { }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            T copy = (T)Clone(original, null);
+            T copy = (T)Clone(original);
             Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
             if (t != null) { t.position = position; t.rotation = rotation; }
             return copy;
         }
 
-        static Object Clone(Object original, Transform parent)
+        static Object Clone(Object original)
         {
             if (original is Component || original is GameObject)
             {
@@ -69,7 +68,6 @@ namespace UnityEngine
                 copy.name = src.name + "(Clone)";
                 foreach (var pair in map)
                     if (pair.Value is Component c && !(c is Transform)) RemapFields(c, map);
-                if (parent != null) copy.transform.SetParent(parent, false);
                 Host.Adopt(copy, true);
                 return map[original];
             }
@@ -129,8 +127,8 @@ namespace UnityEngine
         }
     }
 
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+    public enum SendMessageOptions { RequireReceiver }
+    public enum PrimitiveType { Sphere, Cube }
 
     public sealed class GameObject : Object
     {
@@ -142,7 +140,6 @@ namespace UnityEngine
         public Transform transform { get; }
         public GameObject gameObject { get { return this; } }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
         public GameObject(string name, params Type[] types) : this(name, true)
         {
@@ -173,15 +170,12 @@ namespace UnityEngine
                 if (go.activeInHierarchy && (go.name == name || name.Contains("/") && go.transform.Path() == name.TrimStart('/'))) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return Host.Live().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.Live().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
-        public bool CompareTag(string t) { return tag == t; }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
         public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
-        public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -224,7 +218,6 @@ namespace UnityEngine
 
         public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
         public void SendMessage(string method, object value, SendMessageOptions options)
         {
             bool received = false;
@@ -232,11 +225,6 @@ namespace UnityEngine
                 received |= b.Message(method, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + method + " has no receiver!");
-        }
-        public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (GameObject go in GetComponentsInChildren<Transform>().Select(t => t.gameObject).ToList())
-                go.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
         }
 
         internal override void DestroyNow()
@@ -260,8 +248,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-        public bool CompareTag(string t) { return gameObject.tag == t; }
 
         /// <summary>Engine hooks: called once when added, each frame, and each fixed step.</summary>
         internal virtual void OnAdded() { }
@@ -270,16 +256,12 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
         public void SendMessage(string method) { gameObject.SendMessage(method); }
         public void SendMessage(string method, object value) { gameObject.SendMessage(method, value); }
-        public void SendMessage(string method, object value, SendMessageOptions options) { gameObject.SendMessage(method, value, options); }
-        public void BroadcastMessage(string method, object value = null) { gameObject.BroadcastMessage(method, value); }
 
         internal override void DestroyNow()
         {
@@ -324,21 +306,13 @@ namespace UnityEngine
 
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float seconds;
-        internal float until = -1f;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started, enabledOnce;
+        internal bool awoken, started;
         internal List<Coroutine> routines = new List<Coroutine>();
-        internal List<(string method, float at, float repeat)> invokes = new List<(string, float, float)>();
 
-        internal void ResetRun() { awoken = started = enabledOnce = false; routines = new List<Coroutine>(); invokes = new List<(string, float, float)>(); }
+        internal void ResetRun() { awoken = started = false; routines = new List<Coroutine>(); }
 
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static MethodInfo Method(Type type, string name)
@@ -375,12 +349,5 @@ namespace UnityEngine
             MethodInfo m = Method(GetType(), method);
             return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
         }
-        public void StopCoroutine(Coroutine c) { if (c != null) { c.done = true; routines.Remove(c); } }
-        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in routines.Where(c => c.stack.Contains(routine)).ToList()) StopCoroutine(c); }
-
-        public void Invoke(string method, float time) { invokes.Add((method, Time.time + time, -1f)); }
-        public void CancelInvoke() { invokes.Clear(); }
-        public void CancelInvoke(string method) { invokes.RemoveAll(i => i.method == method); }
-
     }
 }

@@ -15,11 +15,9 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
         /// <summary>The normalized viewport on the screen: (0, 0, 1, 1) is the whole screen.</summary>
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
-        float aspectSet = -1f;
 
         /// <summary>The enabled camera on an active object tagged "MainCamera", the first one found.</summary>
         public static Camera main
@@ -34,11 +32,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Width over height of the viewport in pixels, unless set.</summary>
+        /// <summary>Width over height of the viewport in pixels.</summary>
         public float aspect
         {
-            get { if (aspectSet > 0f) return aspectSet; Rect p = PixelRect(); return p.height > 0f ? p.width / p.height : 1f; }
-            set { aspectSet = value; }
+            get { Rect p = PixelRect(); return p.height > 0f ? p.width / p.height : 1f; }
         }
 
         /// <summary>The viewport in screen pixels, the rect clamped to the screen.</summary>
@@ -103,7 +100,7 @@ namespace UnityEngine
     {
         Vector3 dir;
         public Vector3 origin;
-        public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
+        public Vector3 direction { get { return dir; } }
 
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
         public Vector3 GetPoint(float distance) { return origin + dir * distance; }
@@ -118,10 +115,7 @@ namespace UnityEngine
         public Collider collider;
         /// <summary>Where the hit falls on the surface's texture, 0..1 (see Physics.Raycast).</summary>
         public Vector2 textureCoord;
-        /// <summary>The mesh triangle hit, or -1 for boxes and spheres.</summary>
-        public int triangleIndex;
         public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public static class Physics
@@ -168,7 +162,7 @@ namespace UnityEngine
     /// <summary>A shape that rays hit. Its enabled and isTrigger are state only (triggers are hit too, as by default in Unity).</summary>
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
+        public bool enabled { get; } = true;
         public bool isTrigger;
 
         /// <summary>The Rigidbody on this object or the nearest parent.</summary>
@@ -237,7 +231,6 @@ namespace UnityEngine
             hit.distance = tNear;
             hit.normal = WorldNormal(right, up, n);
             hit.textureCoord = new Vector2(Vector3.Dot(q, right) + 0.5f, Vector3.Dot(q, up) + 0.5f);
-            hit.triangleIndex = -1;
             return true;
         }
 
@@ -269,7 +262,6 @@ namespace UnityEngine
             hit.normal = r > 0f ? (hit.point - c) / r : -ray.direction;
             Vector3 n = (Quaternion.Inverse(transform.rotation) * hit.normal).normalized;
             hit.textureCoord = new Vector2(0.5f + (float)Math.Atan2(n.x, -n.z) / (2f * Mathf.PI), 0.5f + (float)Math.Asin(Mathf.Clamp(n.y, -1f, 1f)) / Mathf.PI);
-            hit.triangleIndex = -1;
             return true;
         }
     }
@@ -323,7 +315,6 @@ namespace UnityEngine
             Vector2[] uv = sharedMesh.uv;
             if (uv != null && uv.Length == v.Length)
                 hit.textureCoord = uv[a] * (1f - bu - bv) + uv[b] * bu + uv[c] * bv;
-            hit.triangleIndex = bi / 3;
             return true;
         }
     }
@@ -351,7 +342,6 @@ namespace UnityEngine
         const float MaxAngularVelocity = 7f;
 
         public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
         public void AddForce(Vector3 f, ForceMode mode)
         {
             if (isKinematic) return;
@@ -433,30 +423,18 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// What the host passes with OnCollisionEnter/Stay/Exit: the other collider, its body and its object.
-    /// rigidbody follows the collider (its attachedRigidbody), gameObject and transform the collider's object, unless set.
+    /// What the host passes with OnCollisionEnter/Stay/Exit: the other collider and its body.
+    /// rigidbody follows the collider (its attachedRigidbody).
     /// </summary>
     public class Collision
     {
-        Rigidbody body;
-        GameObject go;
-
         public Collision() { }
         public Collision(Collider collider) { this.collider = collider; }
-        public Collision(Collider collider, Vector3 relativeVelocity) { this.collider = collider; this.relativeVelocity = relativeVelocity; }
 
         public Collider collider { get; set; }
-        public Vector3 relativeVelocity { get; set; }
         public Rigidbody rigidbody
         {
-            get { return body != null ? body : collider != null ? collider.attachedRigidbody : null; }
-            set { body = value; }
+            get { return collider != null ? collider.attachedRigidbody : null; }
         }
-        public GameObject gameObject
-        {
-            get { return go != null ? go : collider != null ? collider.gameObject : null; }
-            set { go = value; }
-        }
-        public Transform transform { get { GameObject g = gameObject; return g != null ? g.transform : null; } }
     }
 }

@@ -130,8 +130,8 @@ namespace UnityEngine
     // ---------------------------------------------------------------- textures
 
     public enum TextureFormat { RGBA32 = 4 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
+    public enum FilterMode { Point, Bilinear }
+    public enum TextureWrapMode { Repeat }
 
     public class Texture : Object
     {
@@ -148,12 +148,11 @@ namespace UnityEngine
         public static Texture2D screen;
 
         Color[] pixels;
-        public TextureFormat format { get; private set; }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
-            this.width = width; this.height = height; this.format = format;
+            this.width = width; this.height = height;
             pixels = Enumerable.Repeat(Color.white, width * height).ToArray();
         }
         internal override void OnCloned() { pixels = (Color[])pixels.Clone(); }
@@ -167,11 +166,6 @@ namespace UnityEngine
         public Color GetPixel(int x, int y) { return pixels[Index(x, y)]; }
         public void SetPixel(int x, int y, Color color) { pixels[Index(x, y)] = Store(color); }
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-        public void SetPixels(Color[] colors)
-        {
-            if (colors.Length != pixels.Length) throw new ArgumentException("SetPixels: array size does not match the texture");
-            pixels = colors.Select(Store).ToArray();
-        }
 
         /// <summary>Bilinear between the four nearest texel centres; u and v in 0..1 across the texture.</summary>
         public Color GetPixelBilinear(float u, float v)
@@ -217,7 +211,6 @@ namespace UnityEngine
         }
 
         public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
     }
 
     // ---------------------------------------------------------------- meshes
@@ -257,7 +250,6 @@ namespace UnityEngine
             return m;
         }
 
-        public int vertexCount { get { return verts.Length; } }
         public Vector3[] vertices
         {
             get { return (Vector3[])verts.Clone(); }
@@ -369,7 +361,7 @@ namespace UnityEngine
 
     // ---------------------------------------------------------------- legacy animation
 
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
@@ -377,7 +369,6 @@ namespace UnityEngine
     {
         public float length { get; private set; }
         public WrapMode wrapMode;
-        public AnimationClip() { }
         /// <summary>Host side: a clip of the given length in seconds.</summary>
         public AnimationClip(string name, float length) { this.name = name; this.length = length; }
     }
@@ -399,7 +390,7 @@ namespace UnityEngine
         public int layer;
         public float length { get { return clip.length; } }
         public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
-        public float normalizedSpeed { get { return length > 0f ? speed / length : 0f; } set { speed = value * length; } }
+        public float normalizedSpeed { set { speed = value * length; } }
 
         public static implicit operator bool(AnimationState s) { return !ReferenceEquals(s, null); }
         internal AnimationState Copy() { return (AnimationState)MemberwiseClone(); }
@@ -467,7 +458,6 @@ namespace UnityEngine
         }
         static void Halt(AnimationState s) { s.enabled = false; s.time = 0f; s.weight = 0f; s.fadeSpeed = 0f; s.targetWeight = 1f; }
 
-        public bool Play() { return clip != null && Play(clip.name); }
         public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
         /// <summary>Stops the others; a state already playing carries on from its time.</summary>
         public bool Play(string name, PlayMode mode)
@@ -492,12 +482,9 @@ namespace UnityEngine
             s.targetWeight = 1f; s.fadeSpeed = 1f / fadeLength;
         }
 
-        public AnimationState PlayQueued(string name) { return PlayQueued(name, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
         public AnimationState PlayQueued(string name, QueueMode queue) { return PlayQueued(name, queue, PlayMode.StopSameLayer); }
         public AnimationState PlayQueued(string name, QueueMode queue, PlayMode mode) { return Enqueue(name, 0f, queue, mode); }
         public AnimationState CrossFadeQueued(string name) { return CrossFadeQueued(name, 0.3f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-        public AnimationState CrossFadeQueued(string name, float fadeLength) { return CrossFadeQueued(name, fadeLength, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-        public AnimationState CrossFadeQueued(string name, float fadeLength, QueueMode queue) { return CrossFadeQueued(name, fadeLength, queue, PlayMode.StopSameLayer); }
         public AnimationState CrossFadeQueued(string name, float fadeLength, QueueMode queue, PlayMode mode) { return Enqueue(name, fadeLength, queue, mode); }
 
         AnimationState Enqueue(string name, float fade, QueueMode queueMode, PlayMode mode)
@@ -535,9 +522,6 @@ namespace UnityEngine
         }
 
         public void Stop() { Wake(); foreach (AnimationState s in states) Halt(s); queue.Clear(); }
-        public void Stop(string name) { Wake(); AnimationState s = Find(name); if (s != null) Halt(s); queue.RemoveAll(q => q.name == name); }
-        public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
-        public void Rewind(string name) { AnimationState s = Find(name); if (s != null) s.time = 0f; }
         /// <summary>Would pose the model at the current times; there is no model here.</summary>
         public void Sample() { }
 
@@ -563,7 +547,6 @@ namespace UnityEngine
     /// <summary>Mecanim's Animator, reduced to what is called: Play records the state asked for.</summary>
     public class Animator : Behaviour
     {
-        public float speed = 1f;
         /// <summary>Host side: the last state played, and every state played in order.</summary>
         public string currentState;
         public List<string> played = new List<string>();
@@ -576,18 +559,11 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
 
-        /// <summary>Host side: a clip of the given length in seconds (44100 Hz mono).</summary>
+        /// <summary>Host side: a clip of the given length in seconds.</summary>
         public AudioClip(string name, float length)
         {
-            this.name = name; this.length = length; channels = 1; frequency = 44100; samples = (int)Math.Round(length * frequency);
-        }
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            return new AudioClip(name, frequency > 0 ? (float)lengthSamples / frequency : 0f) { samples = lengthSamples, channels = channels, frequency = frequency };
+            this.name = name; this.length = length;
         }
     }
 
@@ -604,7 +580,7 @@ namespace UnityEngine
         Presence presence;
         public AudioClip clip;
         public float volume = 1f, pitch = 1f;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop, playOnAwake = true;
         public float time;
         /// <summary>Host side: the names of the clips played, in order.</summary>
         public List<string> played = new List<string>();
@@ -673,7 +649,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] points = { Vector3.zero, Vector3.forward };
-        public int positionCount { get { return points.Length; } set { Array.Resize(ref points, Math.Max(0, value)); } }
         public void SetPosition(int index, Vector3 position)
         {
             if (index < 0 || index >= points.Length) { Debug.LogError("LineRenderer.SetPosition index out of bounds"); return; }
@@ -692,10 +667,9 @@ namespace UnityEngine
     {
         bool playing;
         Presence presence;
-        /// <summary>Host side: the main module's settings, and how many times Play was called.</summary>
+        /// <summary>Host side: the main module's settings.</summary>
         public bool playOnAwake = true, loop = true;
         public float duration = 5f;
-        public int playCount;
         public float time { get; private set; }
 
         internal override void OnCloned() { presence = default(Presence); }
@@ -713,7 +687,6 @@ namespace UnityEngine
             Wake();
             if (!playing) time = 0f;
             playing = true;
-            playCount++;
         }
         public void Stop() { Wake(); playing = false; }
 
