@@ -42,7 +42,7 @@ public static class Program
         }
         GameObject holder = Make("Title Holder");
         title.titleText = Make("Title Text", holder, typeof(MakeText));
-        title.titleText.GetComponent<MakeText>().theText = "Wild Animal Sports Day";
+        title.titleText.GetComponent<MakeText>().theText = "Sports Day";
         title.titleText.GetComponent<MakeText>().createOnPlay = false;
         title.startText = Make("Start Text", null, typeof(TextMesh));
         title.authorText = Make("Author Text", null, typeof(TextMesh));

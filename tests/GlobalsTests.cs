@@ -38,7 +38,7 @@ public class GlobalsTests
     [Fact]
     public void WordWrapBreaksAtSpacesWithinTheWidth()
     {
-        Assert.Equal("wild animal\nsports day", Globals.WordWrap("wild animal sports day", 15));
+        Assert.Equal("the eight\nevents of the\nday", Globals.WordWrap("the eight events of the day", 13));
     }
 
     [Fact]

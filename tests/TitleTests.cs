@@ -64,7 +64,7 @@ public class TitleTests : SceneTest, IDisposable
         string[] others = { "Help Button", "Settings Button", "Language Button", "Movie Button" };
         for (int i = 0; i < others.Length; i++) Box(others[i], 5, 3 - 1.5f * i);
         ts.titleText = titleText = Make("title text", Make("title"), typeof(MakeText));
-        titleText.GetComponent<MakeText>().theText = "Wild Animal Sports Day";
+        titleText.GetComponent<MakeText>().theText = "Sports Day";
         titleText.GetComponent<MakeText>().createOnPlay = false;
         start = (ts.startText = Make("start", null, typeof(TextMesh))).GetComponent<TextMesh>();
         author = (ts.authorText = Make("author", null, typeof(TextMesh))).GetComponent<TextMesh>();
@@ -320,6 +320,6 @@ public class TitleTests : SceneTest, IDisposable
         if (backButton) ClickOn(back, gui); else Tap(KeyCode.Escape);
         Frames(1);
         Assert.Equal(("TitleScreen", "English", false), (Host.sceneName, Globals.language, PlayerPrefs.HasKey("Language")));
-        Assert.Equal("Wild Animal Sports Day", titleText.GetComponentInChildren<TextMesh>().text);
+        Assert.Equal("Sports Day", titleText.GetComponentInChildren<TextMesh>().text);
     }
 }
