@@ -18,15 +18,6 @@ public class EndingsTests : SceneTest
         MainGame.YOUR_CAR = Globals.LION;
     }
 
-    /// <summary>An animal as the scenes hold it: its clips on a "driver" child.</summary>
-    static GameObject Animal(string name, Vector3 at, params string[] clips)
-    {
-        var a = Make(name);
-        a.transform.position = at;
-        var anims = Make("driver", a, typeof(Animation)).GetComponent<Animation>();
-        foreach (string c in clips) anims.AddState(c, 100);
-        return a;
-    }
     static Animation Anims(GameObject a) { return Globals.GetChild(a, "driver").GetComponent<Animation>(); }
 
     /// <summary>The title's persistent Steam objects, kept across the loads.</summary>
@@ -63,7 +54,7 @@ public class EndingsTests : SceneTest
             king.GetComponent<Animation>().AddState("laughing_sitting", 2);
             columns = Enumerable.Range(0, 9).Select(i => Make("column " + i, null, typeof(Rigidbody))).ToArray();
             foreach (var c in columns) { c.GetComponent<Rigidbody>().useGravity = false; c.transform.position = new Vector3(2 * Array.IndexOf(columns, c), 0, 0); }
-            players = Enumerable.Range(0, 6).Select(i => Animal("animal " + i, new Vector3(-2, 0, i), "standing", "running", "waving", "pushing")).ToArray();
+            players = Enumerable.Range(0, 6).Select(i => Animal("animal " + i, new Vector3(-2, 0, i), 100, "standing", "running", "waving", "pushing")).ToArray();
             for (int i = 0; i < 8; i++) Make("label 1 (" + i + ")", null, typeof(MeshRenderer));
             cam.gameObject.AddComponent<Follow>().owner = players[0];
             midText = Make("mid text", null, typeof(Text)).GetComponent<Text>();
@@ -126,7 +117,7 @@ public class EndingsTests : SceneTest
         Host.Register("crowning", () => {
             cam = Make("Main Camera");
             cam.transform.position = new Vector3(0, 2, -5);
-            animals = Enumerable.Range(0, 6).Select(i => Animal("animal " + i, new Vector3(0, 0, 5), "waving", "cheering2", "diving")).ToArray();
+            animals = Enumerable.Range(0, 6).Select(i => Animal("animal " + i, new Vector3(0, 0, 5), 100, "waving", "cheering2", "diving")).ToArray();
             foreach (var a in animals) Make("crown", Globals.GetChild(a, "driver")).transform.localPosition = new Vector3(0, 1, 0);
             crown = Globals.GetChild(animals[Globals.LION], "crown");
             rainbow = Make("rainbow");
@@ -166,8 +157,8 @@ public class EndingsTests : SceneTest
     void DanceScene()
     {
         Host.Register("king_croc_dance", () => {
-            croc = Animal("king croc", new Vector3(0, 0, 4), "running", "dancing", "dancing2");
-            var animals = Enumerable.Range(0, 6).Select(i => Animal("animal " + i, new Vector3(i, 0, 0), "playing_trumpet", "standing")).ToArray();
+            croc = Animal("king croc", new Vector3(0, 0, 4), 100, "running", "dancing", "dancing2");
+            var animals = Enumerable.Range(0, 6).Select(i => Animal("animal " + i, new Vector3(i, 0, 0), 100, "playing_trumpet", "standing")).ToArray();
             carpet = Make("carpet", null, typeof(MeshRenderer)).AddComponent<ColorCycle>();
             carpet.enabled = false;
             danceCams = new[] { MakeCamera("Main Camera"), MakeCamera("cam 2", false) };
@@ -224,7 +215,7 @@ public class EndingsTests : SceneTest
         Camera gui = null;
         Host.Register("Podium", () => {
             for (int i = 0; i < 6; i++) { Make("icon" + i); Make("PlayerInfo" + (i + 1)); }
-            cars = Enumerable.Range(0, 6).Select(i => Animal("car " + i, Vector3.zero, "driving", "cheering2")).ToArray();
+            cars = Enumerable.Range(0, 6).Select(i => Animal("car " + i, Vector3.zero, 100, "driving", "cheering2")).ToArray();
             foreach (var car in cars)
             {
                 Make("face", Make("Pointer", car), typeof(MeshRenderer)).GetComponent<Renderer>().sharedMaterials = new Material[2];

@@ -12,19 +12,10 @@ public abstract class EventScene : SceneTest
 {
     protected const float Step = 0.02f;
 
-    protected static GameObject Animal(string name, Vector3 at, params string[] clips)
-    {
-        GameObject a = Make(name);
-        a.transform.position = at;
-        var anims = Make("driver", a, typeof(Animation)).GetComponent<Animation>();
-        foreach (string c in clips) anims.AddState(c, 1f);
-        return a;
-    }
     protected static GameObject[] Animals(Func<int, Vector3> at, params string[] clips)
     {
         return Enumerable.Range(0, 6).Select(i => Animal("Fighter " + (i + 1), at(i), clips)).ToArray();
     }
-    protected static Text Label(string name) { return Make(name, null, typeof(Text)).GetComponent<Text>(); }
     protected static Animation Anims(GameObject animal) { return Globals.GetChild(animal, "driver").GetComponent<Animation>(); }
     protected static T With<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
     protected static FadeToBlack Fader() { var f = Make("fade", null, typeof(FadeToBlack)).GetComponent<FadeToBlack>(); f.quad = Make("quad", f.gameObject, typeof(MeshRenderer)); return f; }

@@ -14,18 +14,8 @@ public abstract class EventTest : SceneTest
         Globals.restartScreen = "ChooseRace";
     }
 
-    /// <summary>An animal at a place, with its "driver" child playing the named clips.</summary>
-    public static GameObject Animal(string name, Vector3 at, params string[] clips)
-    {
-        var go = Make(name);
-        go.transform.position = at;
-        var anim = Make("driver", go, typeof(Animation)).GetComponent<Animation>();
-        foreach (string c in clips) anim.AddState(c, 1f);
-        return go;
-    }
 
     public static T Add<T>(GameObject go, Action<T> set) where T : Component { var c = go.AddComponent<T>(); set(c); return c; }
-    public static Text Label(string name) { return Make(name, null, typeof(Text)).GetComponent<Text>(); }
 
     /// <summary>Runs frames until the event hands its score on (or the time runs out).</summary>
     public static void Play(float seconds, Action eachFrame = null)

@@ -1,6 +1,7 @@
 using System;
 using Steamworks;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The host's hands for the tests: a fresh engine for each test, objects built as a scene would
@@ -35,6 +36,18 @@ public abstract class SceneTest
         cam.orthographic = orthographic;
         return cam;
     }
+
+    /// <summary>An animal as the scenes hold it: its clips (a second long unless told) on a "driver" child.</summary>
+    public static GameObject Animal(string name, Vector3 at, params string[] clips) { return Animal(name, at, 1f, clips); }
+    public static GameObject Animal(string name, Vector3 at, float clipLength, params string[] clips)
+    {
+        GameObject a = Make(name);
+        a.transform.position = at;
+        var anims = Make("driver", a, typeof(Animation)).GetComponent<Animation>();
+        foreach (string c in clips) anims.AddState(c, clipLength);
+        return a;
+    }
+    public static Text Label(string name) { return Make(name, null, typeof(Text)).GetComponent<Text>(); }
 
     public static void Frames(int n) { for (int i = 0; i < n; i++) Host.Frame(); }
 
