@@ -382,16 +382,17 @@ public class SkiingTests : EventScene
                 post.GetComponent<Renderer>().material = new Material();
             }
             skiing.flagPair = Host.Prefab(gate);
-            skiing.diamond = Host.Prefab(Make("gem"));
+            skiing.diamond = Host.Prefab(Make("gem", null, typeof(SphereCollider)));
             skiing.diamond.tag = "gem";
             skiing.ramp = Host.Prefab(Make("ramp"));
             skiing.endFlag = Host.Prefab(Make("finish"));
             skiing.trees = new[] { Host.Prefab(Make("pine", null, typeof(TreeBend), typeof(BoxCollider))) };
+            skiing.trees[0].tag = "tree";
             you = players[animal < 0 ? 3 : animal];
         });
     }
 
-    /// <summary>The host's contacts: the 30 degree slope holds the ball on it, and the skier picks up each gem it reaches within the gem's size.</summary>
+    /// <summary>The host's contacts: the 30 degree slope holds the ball on it, and the ball enters each gem the skier reaches within the gem's size.</summary>
     void Contacts()
     {
         var n = new Vector3(0, 0.866f, -0.5f);
@@ -400,7 +401,7 @@ public class SkiingTests : EventScene
         body.velocity -= n * Mathf.Min(0, Vector3.Dot(body.velocity, n));
         foreach (GameObject g in GameObject.FindGameObjectsWithTag("gem"))
             if (g.transform.position.z > you.transform.position.z && Mathf.Abs(g.transform.position.x - you.transform.position.x) < 3.5f)
-            { skiing.SendMessage("GotDiamond"); UnityEngine.Object.Destroy(g); }
+                ball.SendMessage("OnTriggerEnter", g.GetComponent<Collider>());
     }
 
     [Fact]
@@ -408,6 +409,14 @@ public class SkiingTests : EventScene
     {
         Load(Globals.LION);
         Run(0.5f);
+        GameObject[] trees = GameObject.FindGameObjectsWithTag("tree");
+        Assert.NotEmpty(trees);
+        Assert.All(trees, t => Assert.Equal(0f, Quaternion.Angle(Quaternion.Euler(-90, 0, -90), t.transform.rotation)));
+        GameObject gem = GameObject.FindGameObjectsWithTag("gem").OrderByDescending(g => g.transform.position.z).First();
+        ball.SendMessage("OnTriggerEnter", gem.GetComponent<Collider>());
+        Run(Step, Contacts);
+        Assert.Equal("1", skiing.scoreText.text);
+        Assert.DoesNotContain(gem, GameObject.FindGameObjectsWithTag("gem")); // so the run past its spot adds nothing more
         Press("Jump");
         Assert.True(Anims(you).IsPlaying("jump"));
         RunUntil(() => Host.sceneName != "Skiing", 30f, Contacts);

@@ -23,6 +23,11 @@ public class ballHitTree : MonoBehaviour {
 		if (c.name == "snowman") {
 			Skiing.instance.HitSnowman(c.gameObject);
 		}
+		// Gems are the copies of Skiing's diamond prefab; each one counts once.
+		if (Skiing.instance && c.name == Skiing.instance.diamond.name + "(Clone)") {
+			Skiing.instance.GotDiamond();
+			Destroy(c.gameObject);
+		}
 	}
 	void OnTriggerExit (Collider c) {
 		Debug.Log("trigger " + c.name );

@@ -108,7 +108,11 @@ namespace UnityEngine
         static void Each(string message)
         {
             foreach (MonoBehaviour b in Running())
+            {
+                // One made during the frame gets its Start before its first message, as in the engine.
+                if (b.isActiveAndEnabled && !b.started) { b.started = true; b.Message("Start"); }
                 if (b.isActiveAndEnabled) b.Message(message);
+            }
         }
 
         /// <summary>One frame of the engine: Start, fixed steps, Update, coroutines, LateUpdate, each enabled camera's OnPreCull and OnPreRender (by depth), OnGUI, end of frame.</summary>
