@@ -203,16 +203,12 @@ public class EndingsTests : SceneTest
 
     // ---------------------------------------------------------------- 23. podium
 
-    [Fact]
-    public void PodiumRanksTheSixByScoreOrderAndGoesBackOrClosesTheScores()
+    GameObject[] cars, info;
+    GameObject window, back, close;
+    Camera gui;
+
+    void PodiumScene()
     {
-        var stats = Steam();
-        int[] order = { Globals.LION, Globals.GIRAFFE, Globals.HIPPO, Globals.RHINO, Globals.ZEBRA, Globals.ELEPHANT };
-        for (int i = 0; i < 6; i++) { Globals.scoreOrder[i].carNumber = order[i]; Globals.scoreOrder[i].score = 30 - 5 * i; }
-        Globals.animalToPlayer = new[] { -1, -1, -1, -1, -1, 0 };
-        Globals.totalPoints = 0; Globals.pointsLastSession = 6; Movies.unlockedAll = false;
-        GameObject[] cars = null, info = null; GameObject window = null, back = null, close = null;
-        Camera gui = null;
         Host.Register("Podium", () => {
             for (int i = 0; i < 6; i++) { Make("icon" + i); Make("PlayerInfo" + (i + 1)); }
             cars = Enumerable.Range(0, 6).Select(i => Animal("car " + i, Vector3.zero, 100, "driving", "cheering2")).ToArray();
@@ -241,6 +237,17 @@ public class EndingsTests : SceneTest
         });
         Host.LoadScene("Podium");
         Frames(2);
+    }
+
+    [Fact]
+    public void PodiumRanksTheSixByScoreOrderAndGoesBackOrClosesTheScores()
+    {
+        var stats = Steam();
+        int[] order = { Globals.LION, Globals.GIRAFFE, Globals.HIPPO, Globals.RHINO, Globals.ZEBRA, Globals.ELEPHANT };
+        for (int i = 0; i < 6; i++) { Globals.scoreOrder[i].carNumber = order[i]; Globals.scoreOrder[i].score = 30 - 5 * i; }
+        Globals.animalToPlayer = new[] { -1, -1, -1, -1, -1, 0 };
+        Globals.totalPoints = 0; Globals.pointsLastSession = 6; Movies.unlockedAll = false;
+        PodiumScene();
         Assert.Equal(new Vector3(0, 1, 3), cars[Globals.LION].transform.position);
         Assert.Equal(new Vector3(2.7f, 0, 3), cars[Globals.GIRAFFE].transform.position);
         Assert.Equal(new Vector3(10.6896f - 2.7f, 0, 3), cars[Globals.ELEPHANT].transform.position);
@@ -257,6 +264,18 @@ public class EndingsTests : SceneTest
         Assert.Equal(-100f, window.transform.position.y);
         ClickOn(back, gui);
         Assert.Equal("TitleScreen", Host.sceneName);
+    }
+
+    [Fact]
+    public void APlaceWithNoCarIsLeftEmptyAndThePodiumStillSetsUp()
+    {
+        var stats = Steam();
+        Globals.Setup();
+        Globals.scoreOrder[5].carNumber = -1;
+        PodiumScene();
+        Assert.Equal(new Vector3(-7.7f, 5, 0), GameObject.Find("icon4").transform.localPosition);
+        Assert.False(cars[5].activeSelf);
+        Assert.True(stats.completedARace);
     }
 
     // ---------------------------------------------------------------- 24. high scores
@@ -283,22 +302,27 @@ public class EndingsTests : SceneTest
         });
         Host.LoadScene("HighScores");
     }
-    string[] Rows() { return panel.transform.Cast<Transform>().Select(r => Globals.GetChild(r.gameObject, "Score").GetComponent<Text>().text).ToArray(); }
+    string[] Rows(string column = "Score") { return panel.transform.Cast<Transform>().Select(r => Globals.GetChild(r.gameObject, column).GetComponent<Text>().text).ToArray(); }
 
     [Fact]
     public void HighScoresFindTheBoardAndShowTheEntriesAroundThePlayer()
     {
         SteamStandIn.AddLeaderboard("High scores");
-        for (int i = 1; i <= 9; i++) SteamStandIn.AddEntry("High scores", (ulong)i, 100 * i);
+        for (int i = 1; i <= 9; i++) { SteamStandIn.AddEntry("High scores", (ulong)i, 100 * i); SteamStandIn.Names[(ulong)i] = "P" + i; }
         SteamStandIn.AddEntry("High scores", SteamStandIn.LocalUser, 250);
         HighScoresScene();
         Frames(3);
-        // The player is 8th of 10: ranks 4 to 10 come down, best first.
+        // The player is 8th of 10: ranks 4 to 10 come down, best first, each with its owner's name.
         Assert.Equal(new[] { "600", "500", "400", "300", "250", "200", "100" }, Rows());
+        Assert.Equal(new[] { "P6", "P5", "P4", "P3", "Player", "P2", "P1" }, Rows("Name"));
         Assert.True((bool)Call(board, "UploadScore", 650));
         Frames(2);
         Assert.EndsWith("Uploaded\n", output.text);
         Assert.Equal(4, SteamStandIn.GetRank("High scores", SteamStandIn.LocalUser));
+        Call(board, "GetLeaderboard");
+        Frames(3);
+        // A second lookup replaces the rows: ranks 1 to 9 now.
+        Assert.Equal(new[] { "900", "800", "700", "650", "600", "500", "400", "300", "200" }, Rows());
     }
 
     /// <summary>KeepBest on the high-score table (highest first) keeps the higher of the two; with

@@ -118,6 +118,7 @@ public class HurdlesTests : EventScene
     {
         Load("hurdle 1", "porcupine", "kingcroc", "stand rail");
         Run(2.1f);
+        you.SendMessage("OnCollisionEnter", new Collision(Make("ground", null, typeof(BoxCollider)).GetComponent<Collider>()));
         foreach (GameObject o in obstacles.Concat(obstacles))
             you.SendMessage("OnCollisionEnter", new Collision(o.GetComponent<Collider>()));
         Assert.Equal("3", score.text);

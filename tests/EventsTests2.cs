@@ -410,6 +410,17 @@ public class GymnasticsTests : EventTest
         AssertScored(7, (float)Math.Tanh(1 / 20.0));
     }
 
+    [Fact]
+    public void WithoutTheStickClipTheRunningClipTimesTheFootsteps()
+    {
+        Globals.GetChild(you, "driver").name = "stick driver";
+        var anims = Make("driver", you, typeof(Animation)).GetComponent<Animation>();
+        foreach (string c in new[] { "running", "standing_gymnastics", "driving" }) anims.AddState(c, 1);
+        croc.transform.position = new Vector3(0, 0, -30);
+        RunTo(() => new Vector3(8, 0, 8), () => false, 2);
+        Assert.Contains("step", UnityEngine.Object.FindObjectOfType<Gymnastics>().GetComponents<AudioSource>()[2].played);
+    }
+
     void Visit(GameObject c) { RunTo(() => c.transform.position, () => Vector3.Distance(you.transform.position, c.transform.position) < 2.5f); Host.Frame(0.02f); }
     GameObject Lit() { return corners.Single(c => c.GetComponent<Renderer>().material.color.Equals(Color.yellow)); }
 

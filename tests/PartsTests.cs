@@ -329,5 +329,8 @@ public class PartsTests : SceneTest
         Near(V(Mathf.Floor(width / 0.078125f + 0.5f) * 0.078125f, 1, 0.078125f), tile.transform.localScale);
         Near(V(x, 0.3f, z), tile.transform.localPosition);
         Assert.Equal(width * 12.8f, Mat(tile).mainTextureScale.x, 4);
+        Material copy = Mat(tile);
+        tile.SendMessage("OnDrawGizmos");
+        Assert.Same(copy, Mat(tile));                  // one copy, kept over the draws
     }
 }

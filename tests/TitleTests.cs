@@ -199,12 +199,13 @@ public class TitleTests : SceneTest, IDisposable
     [Theory]
     [InlineData("OppositeButton", 1, "ChooseCharacter", 2, SPLIT.OPPOSITE)]
     [InlineData("nothing", 1, "ChooseCharacter", 2, SPLIT.ABOVE_BELOW)]
+    [InlineData("nothing", -1, "TitleScreen", 1, SPLIT.NONE)]      // the highlighted MultiPlayer starts nothing
     [InlineData("MultiPlayer", 0, "TitleScreen", 1, SPLIT.NONE)]
     [InlineData("Movie Button", 0, "Movies", 1, SPLIT.NONE)]
     public void AClickPicksTheButtonUnderItAndEmptySpaceTheHighlightedOne(string target, int downs, string scene, int players, SPLIT split)
     {
         Open();
-        if (downs > 0) Push("Vertical", -1);
+        if (downs != 0) Push("Vertical", -downs);
         var go = Find(target);
         Click(go != null ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(10, 10, 0));
         Assert.Equal(scene, Host.sceneName);

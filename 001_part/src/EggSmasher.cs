@@ -74,6 +74,9 @@ public class EggSmasher : MonoBehaviour
 
     public void BackButtonPressed()
     {
+	    // Gravity is global and survives a scene load, so it is restored before going back to
+	    // the title.
+	    Physics.gravity = oldGravity;
 	    Application.LoadLevel("TitleScreen");
 	}
 
@@ -84,13 +87,12 @@ public class EggSmasher : MonoBehaviour
     {
 		if (Input.GetKeyDown(KeyCode.Escape)) 
 		{
-        	// Gravity is global and survives a scene load, so it is restored before going back to
-        	// the title.
-        	Physics.gravity = oldGravity;
         	BackButtonPressed();
         }
 			if (Input.GetButtonDown("Click"))
 			{
+				// Each press starts afresh: only a button pressed now can act on the release.
+				downObject = null;
 				Ray ray=cam.ScreenPointToRay(Input.mousePosition);				
 				RaycastHit hit=new RaycastHit();		
 				if (Physics.Raycast(ray, out hit))
@@ -165,6 +167,8 @@ public class EggSmasher : MonoBehaviour
 							{							
 								Debug.Log("replay");
 								FollowMouse.setScore(0);
+								// The new round keeps the gravity it finds as the one to restore.
+								Physics.gravity = oldGravity;
 								Application.LoadLevel("scene1");
 							}
 						}

@@ -181,6 +181,8 @@ internal class CSteamLeaderboards : MonoBehaviour
        
             // If 25 entries arrive, only 10 are read; if 3 arrive, 3 are read.
             m_nLeaderboardEntries = Mathf.Min(pCallback.m_cEntryCount, 10);
+            // The rows of an earlier download are removed, so each download shows only its own.
+            foreach (Transform row in highScorePanel.transform) Destroy(row.gameObject);
             for (int index = 0; index < m_nLeaderboardEntries; index++)
             {
                 SteamUserStats.GetDownloadedLeaderboardEntry(pCallback.m_hSteamLeaderboardEntries, index, out m_leaderboardEntries[index], null, 0);
@@ -191,7 +193,7 @@ internal class CSteamLeaderboards : MonoBehaviour
                 {
                     GameObject b = (GameObject)Instantiate(highScoreButton);
 
-                    string name = SteamFriends.GetPersonaName();
+                    string name = SteamFriends.GetFriendPersonaName(l.m_steamIDUser);
                     Globals.GetChild(b, "Score").GetComponent<Text>().text = string.Empty+l.m_nScore;
                     Globals.GetChild(b, "Name").GetComponent<Text>().text = string.Empty+name;
                     // Passing false keeps the prefab's local layout values, so the row fits into

@@ -407,7 +407,8 @@ public class ChooseCharacter : MonoBehaviour {
 
 	}
 	void Selected2(){
-		if (lockPlayer2){
+		// -1: no second player has a slot on this device.
+		if (lockPlayer2 || currentCharacter2 < 0){
 			return;
 		}
 		if (isServer() == true) {

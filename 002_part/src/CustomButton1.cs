@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shrinks this object to 93% while the "Click" button is held over it, matched by collider name
-/// against this object's name.
+/// Shrinks this object to 93% while the "Click" button, pressed over it, is held, matched by
+/// collider name against this object's name.
 /// </summary>
 public class CustomButton1 : MonoBehaviour {
 
@@ -39,6 +39,8 @@ public class CustomButton1 : MonoBehaviour {
 		}
 
 		if (Input.GetButtonUp("Click")) {
+			// A release anywhere ends the press, also one moved off the button.
+			ClickUp();
 			Ray ray = guiCamera.ScreenPointToRay(Input.mousePosition);
 			RaycastHit hit;
 			

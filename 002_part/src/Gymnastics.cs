@@ -440,7 +440,8 @@ public class Gymnastics : MonoBehaviour
             // the previous frame, so each step plays once per cycle.
             float n = 0;
 
-            n = yourAnims["running_with_sticks"].normalizedTime % 1;
+            // Without the running_with_sticks clip the player runs with the "running" clip.
+            n = (yourAnims["running_with_sticks"] ? yourAnims["running_with_sticks"] : yourAnims["running"]).normalizedTime % 1;
             if ((n >= firstFootStep && lastTimeOfClip < firstFootStep) ||
                 (n >= secondFootStep && lastTimeOfClip < secondFootStep))
             {
@@ -497,7 +498,7 @@ public class Gymnastics : MonoBehaviour
             currentLight++;
         }
 
-        if (Input.GetButtonDown("Jump")) Summersault();
+        if (Input.GetButtonDown("Jump") && mode != MODE.SUMMERSAULT) Summersault();
 
         if (Input.GetKeyDown(KeyCode.Escape) || Input.GetButtonDown("Back"))
         {

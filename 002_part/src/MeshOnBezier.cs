@@ -167,6 +167,8 @@ public class MeshOnBezier : MonoBehaviour {
 			//combine all the meshes into one
 			gameObject.GetComponent<MeshFilter> ().mesh = new Mesh ();
 			gameObject.GetComponent<MeshFilter> ().mesh.CombineMeshes (combine);
+			// The section meshes are copied into the combined one and not needed after it.
+			foreach (CombineInstance c in combine) DestroyImmediate(c.mesh);
 			bool cleanup = true;
 			if (!cleanup) {
 				gameObject.GetComponent<MeshFilter> ().mesh.RecalculateBounds ();

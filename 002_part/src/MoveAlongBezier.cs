@@ -65,8 +65,8 @@ public class MoveAlongBezier : MonoBehaviour {
 			return;
 		time += Time.deltaTime * speed;
 		// With 4 sections, time 2.3 uses section 2, from point 2 to point 3, at t = 0.3; reaching
-		// 4.0 wraps back to 0.
-		if (time >= numSections) {
+		// 4.0 wraps back to 0, as often as a long frame needs.
+		while (time >= numSections) {
 			time -= numSections;
 		}
 		

@@ -84,15 +84,15 @@ public class Podium : MonoBehaviour
         {
             int car_id = Globals.scoreOrder[i].carNumber;
 
-            // Rows sit 2 units apart from y = 13 down, so rank 0 is at 13 and rank 5 is at 3.
-            GameObject.Find("icon" + car_id).transform.localPosition = new Vector3(-7.7f, 13f - 2f * i, 0f);
-            GameObject.Find("icon" + car_id).transform.localScale = Vector3.one * 1.8f;
-
             GameObject.Find("PlayerInfo" + (i + 1)).transform.localPosition = new Vector3(-6f, 13f - 2f * i, 5f);
 
 
             if (car_id >= 0)
             {
+                // Rows sit 2 units apart from y = 13 down, so rank 0 is at 13 and rank 5 is at 3.
+                GameObject.Find("icon" + car_id).transform.localPosition = new Vector3(-7.7f, 13f - 2f * i, 0f);
+                GameObject.Find("icon" + car_id).transform.localScale = Vector3.one * 1.8f;
+
                 cars[car_id].SetActive(true);
                 cars[car_id].transform.position = PodiumPos[i];
 

@@ -196,6 +196,7 @@ public class PoleVault : MonoBehaviour {
         fadeToBlack.FadeUp(() => { });
 
         failed = false;
+        hasPole = true;
 
         mode = MODE.RUNNING;
 
@@ -517,6 +518,7 @@ public class PoleVault : MonoBehaviour {
             {
                 // Passes the fraction of rounds cleared: 0, 1/3, 2/3 or 1.
                 float realScore = score *1f/ 3;
+                fadingOut = true;
                 Transitions.NextRace(realScore);
             }
             else

@@ -3,6 +3,7 @@ using UnityEngine;
 public class SetMaterialColor : MonoBehaviour {
 
     public Color color;
+    Material m2;
 
     // Use this for initialization
     void Start () {
@@ -11,7 +12,8 @@ public class SetMaterialColor : MonoBehaviour {
 
     void OnDrawGizmos()
     {
-        Material m2 = new Material(GetComponent<Renderer>().sharedMaterial);
+        // The copy is made once and reused on later draws.
+        if (m2 == null) m2 = new Material(GetComponent<Renderer>().sharedMaterial);
         m2.color = color;
         GetComponent<Renderer>().sharedMaterial = m2;
     }

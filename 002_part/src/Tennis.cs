@@ -400,7 +400,9 @@ public class Tennis : MonoBehaviour {
 		if (bounceOponentSide >=2 && side2 && Time.time-firstBounceTime>0.5f) 
 		{
 			Debug.Log ("Two bounces my side");		
-			infoText.text = "Your point! Your Serve";
+			// Each point passes the serve to the other side (WhoToServe), so the text names the
+			// side that serves next.
+			infoText.text = "Your point! " + (playerToServe == 0 ? "My Serve" : "Your Serve");
 			PlayAtVolume2 (beep, 1.0f, 1.5f);
 
 			YourPoint();
@@ -408,7 +410,7 @@ public class Tennis : MonoBehaviour {
 		if (bounceYourSide >=2 && side1 && Time.time-firstBounceTime>0.5f) 
 		{
 			Debug.Log ("Two bounces your side");	
-			infoText.text = "My point! My Serve";
+			infoText.text = "My point! " + (playerToServe == 0 ? "My Serve" : "Your Serve");
 			PlayAtVolume2 (beep, 1.0f, 1.0f);
 
 	
@@ -418,7 +420,7 @@ public class Tennis : MonoBehaviour {
 		{
 			Debug.Log ("Out! Your half");
 			outYourHalf = true;
-			infoText.text = "Out! Your Serve";
+			infoText.text = "Out! " + (playerToServe == 0 ? "My Serve" : "Your Serve");
 			PlayAtVolume2 (beep, 1.0f, 1.5f);
 		} 
 		else
@@ -426,7 +428,7 @@ public class Tennis : MonoBehaviour {
 		{
 			Debug.Log ("Out! Oponent half");
 			outOponentHalf = true;
-			infoText.text = "Out! My Serve";
+			infoText.text = "Out! " + (playerToServe == 0 ? "My Serve" : "Your Serve");
 			PlayAtVolume2 (beep, 1.0f, 1.0f);
 		}
 		

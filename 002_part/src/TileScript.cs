@@ -8,6 +8,7 @@ public class TileScript : MonoBehaviour {
 
 	float SX = 12.8f;
 	float W = 0.078125f;//W is the width of the tile.
+	Material aMat;
 
 	// Use this for initialization
 	void Start () {
@@ -16,8 +17,8 @@ public class TileScript : MonoBehaviour {
 	void OnDrawGizmos ()
 	{
 		// Works on a copy of the material so the tiling scale stays per object and does not change
-		// the shared asset.
-		Material aMat = new Material(GetComponent<Renderer>().sharedMaterial);
+		// the shared asset. The copy is made once and reused on later draws.
+		if (aMat == null) aMat = new Material(GetComponent<Renderer>().sharedMaterial);
 		GetComponent<Renderer>().sharedMaterial = null;;
 		aMat.mainTextureScale =  new Vector2(transform.localScale.x*SX,1);
 		GetComponent<Renderer>().sharedMaterial = aMat;
@@ -41,9 +42,9 @@ public class TileScript : MonoBehaviour {
 		int xPosOffset;
 		int zPosOffset;
 		
-		// At 0 or 180 degrees the width lies along x; otherwise it lies along z, so the offsets
-		// swap.
-		if(transform.localEulerAngles.y % 180 == 0)
+		// At 0 or 180 degrees (to the nearest degree) the width lies along x; otherwise it lies
+		// along z, so the offsets swap.
+		if(Mathf.Round(transform.localEulerAngles.y) % 180 == 0)
 		{
 			xPosOffset = widthOffset;
 			zPosOffset = 1;

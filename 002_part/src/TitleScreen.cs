@@ -482,11 +482,12 @@ public class TitleScreen : MonoBehaviour {
                     Transitions.GotoLevel("Movies");
                 }
             }
-            // A release that hits no special button starts the highlighted mode. That includes a
-            // release on empty space.
+            // A release that hits no special button starts the highlighted mode when it is a play
+            // mode. That includes a release on empty space.
             if (!Globals.debugMode &&  !transition) {
-                Selected((buttons[selectedButton]).name);
-                Transitions.GotoLevel("ChooseCharacter");
+                if (Selected((buttons[selectedButton]).name)) {
+                    Transitions.GotoLevel("ChooseCharacter");
+                }
             }
         }
 

@@ -277,8 +277,9 @@ public class Trampolining : MonoBehaviour {
             properJumps++;
         }
         lastY = you.transform.position.y;
-        // Below 2 counts as the landing. Landing upside down shows stars for 3 seconds.
-        if (you.transform.position.y < 2) {
+        // Below 2 while falling counts as the landing, once per bounce. Landing upside down shows
+        // stars for 3 seconds.
+        if (you.transform.position.y < 2 && velocity.y < 0) {
             if (F.y < 0) {
                 
                 if (stars) {
@@ -302,8 +303,8 @@ public class Trampolining : MonoBehaviour {
             velocity = F * 8;
             lastUpy = F.y;
 
-            // The new axes become the reference for counting turns on this bounce. Only orient is
-            // reset, so orient2 and orient3 keep their state.
+            // The new axes become the reference for counting turns on this bounce, so all three
+            // orientations start upright again.
             startUp = you.transform.up;
             startRight = you.transform.right;
             startForward = you.transform.forward;
@@ -313,7 +314,7 @@ public class Trampolining : MonoBehaviour {
             numberOfRotations = 0;
             numberOfTwists = 0;
             numberOfSpins = 0;
-            orient = ORIENT.UPRIGHT;
+            orient = orient2 = orient3 = ORIENT.UPRIGHT;
 
             if (yourAnim["jumping"]) {
                 yourAnim.CrossFade("jumping");

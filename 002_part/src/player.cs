@@ -15,7 +15,8 @@ public class player : MonoBehaviour {
 
 	void OnCollisionEnter(Collision collision) {
 
-		// Throws if the other collider has no Rigidbody.
+		// Only bodies with a Rigidbody are obstacles; static scenery such as the ground is not.
+		if (collision.rigidbody == null) return;
 		Debug.Log("" + collision.rigidbody.name );		
 		Hurdles.instance.HitObject(collision);
 

@@ -34,6 +34,14 @@ namespace Steamworks
     {
         public static string GetPersonaName() { return SteamStandIn.PersonaName; }
 
+        /// <summary>The local user's persona name, or the name set for another user (empty if none).</summary>
+        public static string GetFriendPersonaName(CSteamID steamIDFriend)
+        {
+            string name;
+            if (steamIDFriend.m_SteamID == SteamStandIn.LocalUser.m_SteamID) return SteamStandIn.PersonaName;
+            return SteamStandIn.Names.TryGetValue(steamIDFriend.m_SteamID, out name) ? name : string.Empty;
+        }
+
         /// <summary>Every user has the same blank avatar image.</summary>
         public static int GetMediumFriendAvatar(CSteamID steamIDFriend) { return SteamStandIn.AvatarImage; }
     }

@@ -11,6 +11,8 @@ namespace Steamworks
         public static readonly CSteamID LocalUser = new CSteamID(76561197960265729UL);
         /// <summary>What SteamFriends.GetPersonaName answers.</summary>
         public static string PersonaName = "Player";
+        /// <summary>Other users' persona names, by Steam id (what SteamFriends.GetFriendPersonaName answers).</summary>
+        public static readonly Dictionary<ulong, string> Names = new Dictionary<ulong, string>();
         /// <summary>What SteamUtils.GetAppID answers.</summary>
         public const uint AppId = 1000;
         /// <summary>Avatar image handle and size (the image is all zero RGBA).</summary>
@@ -45,6 +47,7 @@ namespace Steamworks
             pending.Clear();
             waiting.Clear();
             achievements.Clear();
+            Names.Clear();
             PersonaName = "Player";
             SteamApps.subscribedForTests = false;
         }
