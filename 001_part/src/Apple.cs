@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class Apple : MonoBehaviour
 {
-    public Apple()
-    {
-    }
-
     public void Start() 
     {
 	}

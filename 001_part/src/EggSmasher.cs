@@ -46,7 +46,7 @@ public class EggSmasher : MonoBehaviour
 
         // Scales IMGUI so a 240-unit layout fills the shorter screen side; a 480x800 screen gives
         // a scale of 2.
-        guiScale=Mathf.Min(Screen.width,Screen.height)/240.0f/(float)textScale;			
+        guiScale=Mathf.Min(Screen.width,Screen.height)/240.0f/textScale;			
         Globals.LoadLanguage();
         startTime=Time.time;
         nextFruitTime=Time.time+1;
@@ -195,7 +195,7 @@ public class EggSmasher : MonoBehaviour
             // wait up to about 25.5 seconds.
             nextFruitTime=Time.time+Random.Range(0.1f,0.5f+1.5f*(timeLeft/60.0f));
             float xx =Random.Range(-8f,8f);
-            GameObject ap =(GameObject)Instantiate(apple,new Vector3(xx,-10,-10),Quaternion.identity);
+            GameObject ap =Instantiate(apple,new Vector3(xx,-10,-10),Quaternion.identity);
             
             ap.GetComponent<Rigidbody>().AddForce(Vector3.up*1200);
             ap.GetComponent<Rigidbody>().AddForce(Vector3.right*Random.Range(-1f,1f)*250);

@@ -18,7 +18,7 @@ public class FollowMouse : MonoBehaviour
     private GameObject lastShape;
     private Vector3 inPos;
     private int n;
-    private int tt = 0;
+    private int sliceCount = 0;
 
     public void Start()
     {
@@ -111,7 +111,7 @@ public class FollowMouse : MonoBehaviour
         if ((lastShape)&&(thisShape!=lastShape)) 
         {
 		    // Direction of the cut in degrees; a horizontal left-to-right sweep gives 0.
-		    float angle = Mathf.Atan2(pos.y-inPos.y,pos.x-inPos.x)*180/3.1415926f;
+		    float angle = Mathf.Atan2(pos.y-inPos.y,pos.x-inPos.x)*180/Mathf.PI;
     		GameObject main = lastShape;
         	eggprops ep = main.GetComponent("eggprops") as eggprops;
         	
@@ -125,11 +125,11 @@ public class FollowMouse : MonoBehaviour
 
 	        // The two halves face opposite ways across the cut line.
 	        Quaternion qB = Quaternion.Euler (90-angle, 90, 90);
-	        GameObject obj1 = (GameObject)Instantiate(hemisphere, ss, qB);
+	        GameObject obj1 = Instantiate(hemisphere, ss, qB);
 			obj1.transform.localScale = new Vector3(1,1,1)*2;
 
 	        Quaternion qB2 = Quaternion.Euler (-90+angle, -90, 90);
-	        GameObject obj2 = (GameObject)Instantiate(hemisphere, ss, qB2);
+	        GameObject obj2 = Instantiate(hemisphere, ss, qB2);
 			obj2.transform.localScale = new Vector3(1,1,1)*2;
 
 	        // Halves inherit half the egg's velocity, then are pushed apart perpendicular to the
@@ -137,7 +137,7 @@ public class FollowMouse : MonoBehaviour
 	        obj1.GetComponent<Rigidbody>().velocity = vv*0.5f;
 	        obj2.GetComponent<Rigidbody>().velocity = vv*0.5f;
 	        
-			float rad = angle*3.1415926f/180;
+			float rad = angle*Mathf.PI/180;
 			Vector3 v1 = new Vector3(Mathf.Cos(rad),Mathf.Sin(rad),0);
 			Vector3 v2 = new Vector3(Mathf.Sin(rad),-Mathf.Cos(rad),0);
 	        
@@ -153,16 +153,16 @@ public class FollowMouse : MonoBehaviour
 	        int q = Random.Range(-90,90);
 	        GameObject bird=null;
 	        
-	        // tt and n are counted but not used for scoring here.
-	        tt++;
+	        // sliceCount and n are counted but not used for scoring here.
+	        sliceCount++;
 	        int pt=1;
 	        int per = 4;
-	        int n = tt%per;
+	        int n = sliceCount%per;
 	        
 
 	        if (type=="Bird")
 	        {
-		        bird =(GameObject)Instantiate(hummingbird, ss, Quaternion.Euler (0, q, 0));
+		        bird =Instantiate(hummingbird, ss, Quaternion.Euler (0, q, 0));
 		        pt=100;
 	        }
 	        if (type=="Dragon")
@@ -170,24 +170,24 @@ public class FollowMouse : MonoBehaviour
 	        	pt=500;     
 	        	obj1.transform.localScale = obj1.transform.localScale*1.5f;
 	        	obj2.transform.localScale = obj2.transform.localScale*1.5f;
-		        bird =(GameObject)Instantiate(dragon, ss, Quaternion.Euler (0, q+180, 0));
+		        bird =Instantiate(dragon, ss, Quaternion.Euler (0, q+180, 0));
 		    }
 	        if (type=="Friedegg")
 	        {
 	        	pt=10;
-		        bird =(GameObject)Instantiate(friedegg, ss, Quaternion.Euler (0, 0, 0));
+		        bird =Instantiate(friedegg, ss, Quaternion.Euler (0, 0, 0));
 		        bird.GetComponent<Rigidbody>().velocity = vv*0.5f;
 		    }
 	        if (type=="Bacon")
 	        {
 	        	pt=20;
-		        bird =(GameObject)Instantiate(bacon, ss, Quaternion.Euler (0, 0, 0));
+		        bird =Instantiate(bacon, ss, Quaternion.Euler (0, 0, 0));
 		        bird.GetComponent<Rigidbody>().velocity = vv*0.5f;
 		    }
 		    
 		    // Sideways drift from a random heading q in -90..89; y = 3 makes birds and dragons
 		    // rise, while food falls at -20.
-		    float s = Mathf.Sin(q*3.1415926f/180)*3;
+		    float s = Mathf.Sin(q*Mathf.PI/180)*3;
 			// Every egg type sets bird above; any other type would leave it null here.
 			Vector3 force = bird.GetComponent<ConstantForce>().force;
 			force.x = s;
@@ -202,7 +202,7 @@ public class FollowMouse : MonoBehaviour
         	// refreshed.
         	if (EggSmasher.mode=="GAME")
         	score+=pt;
-        	scoretext.GetComponent<TextMesh>().text=score.ToString("");
+        	scoretext.GetComponent<TextMesh>().text=score.ToString();
         	
         	EggSmasher es = cam.GetComponent(typeof(EggSmasher)) as EggSmasher;
         	if (es!=null)

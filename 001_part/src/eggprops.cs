@@ -2,14 +2,10 @@ using UnityEngine;
 
 public class eggprops : MonoBehaviour
 {
-    public string type;
     /// <summary>
     /// Empty until the spawner sets one of the four type names.
     /// </summary>
-    public eggprops()
-    {
-        type = string.Empty;
-    }
+    public string type = string.Empty;
 
     public void Start()
     {
