@@ -28,12 +28,6 @@ internal class CSteamLeaderboards : MonoBehaviour
     /// requests made while a lookup is pending are refused.
     /// </summary>
     private bool hasLeaderboard;
-    public CSteamLeaderboards()
-    {
-        hasLeaderboard = false;
-        m_nLeaderboardEntries = 0;
-        
-    }
 	// Use this for initialization
 	void Start () {
         Log(Application.dataPath);
@@ -44,9 +38,6 @@ internal class CSteamLeaderboards : MonoBehaviour
         Log("This app id =" + SteamUtils.GetAppID());
 
         FindLeaderboard("High scores");
-    }
-    ~CSteamLeaderboards()
-    {
     }
 	// Update is called once per frame
 	void Update ()
@@ -191,7 +182,7 @@ internal class CSteamLeaderboards : MonoBehaviour
                 // This loop runs exactly once, so each entry makes one row.
                 for (int i = 0; i < 1; i++)
                 {
-                    GameObject b = (GameObject)Instantiate(highScoreButton);
+                    GameObject b = Instantiate(highScoreButton);
 
                     string name = SteamFriends.GetFriendPersonaName(l.m_steamIDUser);
                     Globals.GetChild(b, "Score").GetComponent<Text>().text = string.Empty+l.m_nScore;

@@ -173,13 +173,13 @@ public class ChooseCharacter : MonoBehaviour {
             }
         }         
         if (currentCharacter == -1) {
-            currentCharacter = Random.Range(0, 6);
+            currentCharacter = Random.Range(0, numberOfCharacters);
         }
         if (currentCharacter2 == -1 && Globals.playersOnDevice > 1) {
 			// Adds an offset of 1..5 mod 6, so the second player never starts on the same slot as
 			// the first.
-			currentCharacter2 = currentCharacter + Random.Range(1, 6);
-			currentCharacter2 = currentCharacter2 % 6;
+			currentCharacter2 = currentCharacter + Random.Range(1, numberOfCharacters);
+			currentCharacter2 = currentCharacter2 % numberOfCharacters;
 		}
 
 
@@ -484,7 +484,7 @@ public class ChooseCharacter : MonoBehaviour {
 		do {
 			currentCharacter = (currentCharacter - 1 + numberOfCharacters) % numberOfCharacters;
 			tries++;
-		} while (locked[currentCharacter] && tries < 6);
+		} while (locked[currentCharacter] && tries < numberOfCharacters);
 
 		SetMark(Globals.playerNumber, currentCharacter, lastCharacter);
 		lastChangeTime = Time.time;
@@ -499,7 +499,7 @@ public class ChooseCharacter : MonoBehaviour {
 		do {
 			currentCharacter = (currentCharacter + 1) % numberOfCharacters;
 			tries++;
-		} while (locked[currentCharacter] && tries < 6);
+		} while (locked[currentCharacter] && tries < numberOfCharacters);
 		SetMark(Globals.playerNumber, currentCharacter, lastCharacter);
 		lastChangeTime = Time.time;
 	}
@@ -512,7 +512,7 @@ public class ChooseCharacter : MonoBehaviour {
 		do {
 			currentCharacter2 = (currentCharacter2 - 1 + numberOfCharacters) % numberOfCharacters;
 			tries++;
-		} while (locked[currentCharacter2] && tries < 6);
+		} while (locked[currentCharacter2] && tries < numberOfCharacters);
 		SetMark(Globals.playerNumber2, currentCharacter2, lastCharacter2);
 		lastChangeTime2 = Time.time;
 	}
@@ -525,7 +525,7 @@ public class ChooseCharacter : MonoBehaviour {
 		do {
 			currentCharacter2 = (currentCharacter2 + 1) % numberOfCharacters;
 			tries++;
-		} while (locked[currentCharacter2] && tries < 6);
+		} while (locked[currentCharacter2] && tries < numberOfCharacters);
 		SetMark(Globals.playerNumber2, currentCharacter2, lastCharacter2);
 		lastChangeTime2 = Time.time;
 	}
@@ -574,8 +574,8 @@ public class ChooseCharacter : MonoBehaviour {
 		float d = 0.6f;
 		// Places the player's marker on a circle of radius 0.6 at the slot's angle. Slot 0 sits at
 		// (0, 29, -0.6), and each slot adds 60 degrees.
-		PP[playerNumber].transform.localPosition = new Vector3(d * Mathf.Sin(characterNumber * 2 * Mathf.PI / 6), 29, -d* Mathf.Cos (characterNumber * 2 * Mathf.PI / 6));
-		PP[playerNumber].transform.localEulerAngles = new Vector3(0, -characterNumber * 360 / 6, 0);
+		PP[playerNumber].transform.localPosition = new Vector3(d * Mathf.Sin(characterNumber * 2 * Mathf.PI / numberOfCharacters), 29, -d* Mathf.Cos (characterNumber * 2 * Mathf.PI / numberOfCharacters));
+		PP[playerNumber].transform.localEulerAngles = new Vector3(0, -characterNumber * 360 / numberOfCharacters, 0);
         Globals.playerToAnimal[playerNumber] = animals[characterNumber];
 	}	
 	public void RequestCharacter(int playerNumber, int animalNumber){

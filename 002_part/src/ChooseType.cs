@@ -142,12 +142,12 @@ public class ChooseType : MonoBehaviour {
 			origRightPos = RightGUI.transform.localPosition;
 		}
 
-		float screenHeight = Screen.width;
-		float screenWidth = Screen.height;
+		float screenWidth = Screen.width;
+		float screenHeight = Screen.height;
 		
 		if (cam1 != null) {
-			screenHeight = Screen.width*cam1.rect.width;
-			screenWidth = Screen.height*cam1.rect.height;
+			screenWidth = Screen.width*cam1.rect.width;
+			screenHeight = Screen.height*cam1.rect.height;
 		} else {
 			Debug.Log ("CAM1=" + cam1);
 		}
@@ -155,11 +155,11 @@ public class ChooseType : MonoBehaviour {
 		float gameHeight = cam1.orthographicSize; // since screenHeight=gameHeight*2
 		
 		if (LeftGUI != null) {
-			LeftGUI.transform.localPosition = new Vector3(-gameHeight*screenHeight/screenWidth, origLeftPos.y, origLeftPos.z);
+			LeftGUI.transform.localPosition = new Vector3(-gameHeight*screenWidth/screenHeight, origLeftPos.y, origLeftPos.z);
 		}
 		
 		if (RightGUI != null) {
-			RightGUI.transform.localPosition = new Vector3(gameHeight*screenHeight/screenWidth, origRightPos.y, origRightPos.z);
+			RightGUI.transform.localPosition = new Vector3(gameHeight*screenWidth/screenHeight, origRightPos.y, origRightPos.z);
 		}
 	}
 	
@@ -248,9 +248,9 @@ public class ChooseType : MonoBehaviour {
 			float angle = -Mathf.Max(0,Mathf.Min(90,90-(Time.time-DELAY*i-startTime)*SPEED));
 			buttons[i].transform.eulerAngles = new Vector3(0,angle,0);
 			
-			textshadow go = buttons[i].GetComponent<textshadow>();
-			if (go != null) {
-				go.TransformShadows();
+			textshadow ts = buttons[i].GetComponent<textshadow>();
+			if (ts != null) {
+				ts.TransformShadows();
 			}
 		}
 

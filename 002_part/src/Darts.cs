@@ -48,7 +48,7 @@ public class Darts : MonoBehaviour {
 	private bool fadingOut = false;
 	private Vector3 hitPoint;
 	private int thisScore;
-	private int thisScore2 = 1;
+	private int thisMultiplier = 1;
 	public float ACCEL= 2;
 	public float VEL=1;
 
@@ -182,7 +182,7 @@ public class Darts : MonoBehaviour {
 				GetComponent<AudioSource>().PlayOneShot(hitSound);
 				Debug.Log("Score=" +  thisScore);
 				flashScore(thisScore);
-				score += thisScore*thisScore2;
+				score += thisScore*thisMultiplier;
 				updateScore();
 				numGoes--;
 				goesText.text = "" + numGoes;
@@ -229,7 +229,7 @@ public class Darts : MonoBehaviour {
 		
 		if (Physics.Raycast(ray, out hit)) {
 			hitPoint = hit.point;
-			GameObject d = (GameObject)GameObject.Instantiate(dartPrefab, hit.point,Quaternion.LookRotation(Vector3.back));
+			GameObject d = GameObject.Instantiate(dartPrefab, hit.point,Quaternion.LookRotation(Vector3.back));
 			darts.Add(d);
 			mode = MODE.FLYING;
 			// Shown darts count the ones left after this throw: 2, 1, then 0.
@@ -290,7 +290,7 @@ public class Darts : MonoBehaviour {
 			
 			// Converts to degrees, with 0 at the top, and shifts by half a sector (9) so sector 0
 			// is centred on 20.
-			float theta = Mathf.Atan2(P.x-0.5f,P.y-0.5f) * 57.29578f + 9;
+			float theta = Mathf.Atan2(P.x-0.5f,P.y-0.5f) * Mathf.Rad2Deg + 9;
 			if (theta < 0) 
 				theta += 360;
 			// theta lies in 0..360, so sector is 0..19; exactly 360 would give 20 and overrun the
@@ -298,16 +298,16 @@ public class Darts : MonoBehaviour {
 			int sector = (int)Mathf.Floor(theta/18);
 			
 			thisScore = scoreSectors[sector];
-			thisScore2 = 1;
+			thisMultiplier = 1;
 			// hit triple/double ring
 			if (r > 0.07f) {
 				if (pieColor == "GREEN" || pieColor == "RED") {
-					thisScore2 = 2;
+					thisMultiplier = 2;
 				}
 			}
 			if (r < 0.07f && r > 0.02f) {
 				if (pieColor == "GREEN" || pieColor == "RED") {
-					thisScore2 = 3;
+					thisMultiplier = 3;
 				}
 			}
 			if (r < 0.02f && pieColor == "GREEN") {
@@ -330,10 +330,10 @@ public class Darts : MonoBehaviour {
 	void flashScore(int score) {
 		removeFlashScore();
 		timeOfFlashScore = Time.time;
-		if (thisScore2 == 1)
+		if (thisMultiplier == 1)
 			bigScore.GetComponent<MakeText>().CreateText("" + score);
 		else 
-			bigScore.GetComponent<MakeText>().CreateText("" + score + "x" + thisScore2);
+			bigScore.GetComponent<MakeText>().CreateText("" + score + "x" + thisMultiplier);
 		bigScore.transform.position = currentDart.transform.position + Vector3.up * 0.2f + Vector3.back * 0.6f;
 	}
 	

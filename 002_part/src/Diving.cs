@@ -133,7 +133,7 @@ public class Diving : MonoBehaviour {
 				aud++;
 				if(anim["rocking"]) {
 					if(i!=Globals.GIRAFFE)
-						anim["rocking"].speed = secondFootStep;
+						anim["rocking"].speed = 0.6f;
 					else
 						anim["rocking"].speed = .5f;
 					anim["rocking"].wrapMode = WrapMode.Loop;
@@ -244,7 +244,7 @@ public class Diving : MonoBehaviour {
 			anims["running"].time = (anims["running"].time + (newX-oldX)*1 + anims["running"].length) % anims["running"].length;
 			// Under 10% of full walk speed counts as standing; otherwise the run clip is scrubbed
 			// by distance with speed 0.
-			if(Mathf.Abs((newX-oldX)/walkSpeed) < firstFootStep) {
+			if(Mathf.Abs((newX-oldX)/walkSpeed) < 0.1f) {
 				anims["running"].speed = 1f;
 				anims.CrossFade("standing");
 			}
@@ -293,13 +293,13 @@ public class Diving : MonoBehaviour {
 					anim["showscore"].speed = 1f;
 					anim.CrossFade("showscore");
 				}
-				int scoreScale = 0;
-				float[] scoreScales = new float[5]{0.4f,0.0f,0.8f,0.2f,0.6f};
+				int offsetIndex = 0;
+				float[] cardOffsets = new float[5]{0.4f,0.0f,0.8f,0.2f,0.6f};
 				for(int j = 0; j < scoreCards.Length; j++) {
 					if(j!=playerID && scoreCards[j]) {
-						int val = (int)(Mathf.Floor(xx+scoreScales[scoreScale]+.1f));
+						int val = (int)(Mathf.Floor(xx+cardOffsets[offsetIndex]+.1f));
 						scoreCards[j].GetComponent<Renderer>().material = numbers[val];
-						scoreScale++;
+						offsetIndex++;
 					}
 				}
 			}
@@ -321,9 +321,9 @@ public class Diving : MonoBehaviour {
 		float angle = Quaternion.Angle(player.transform.rotation,lowerBoardRotationStart);
 		// The ideal is a 180 degree turn from the start rotation. Each 2 degrees off costs 5
 		// points: 0 off gives 50, 20 off gives 0.
-		float angle2 = Mathf.Abs(angle-180f);
+		float degreesOff = Mathf.Abs(angle-180f);
 		int score = 0;
-		score = (int)Mathf.Floor(Mathf.Max (0,5*(10f-angle2/2f))+0.5f);
+		score = (int)Mathf.Floor(Mathf.Max (0,5*(10f-degreesOff/2f))+0.5f);
 		totalScore += score;
 		scoreText.text = string.Empty+totalScore;
 		return score;
@@ -344,7 +344,7 @@ public class Diving : MonoBehaviour {
 				    (time >= secondFootStep && lastTimeOfClip < secondFootStep)) ||
 				   ((time < firstFootStep && lastTimeOfClip >= firstFootStep) ||
 				    (time < secondFootStep && lastTimeOfClip >= secondFootStep))){
-					GetComponents<AudioSource>()[1].pitch = 1f+Random.Range(-1f,1f)*firstFootStep;
+					GetComponents<AudioSource>()[1].pitch = 1f+Random.Range(-1f,1f)*0.1f;
 					GetComponents<AudioSource>()[1].PlayOneShot(footstep);
 				}
 			}
@@ -357,7 +357,7 @@ public class Diving : MonoBehaviour {
 
 		// Pushing right on the ladder steps onto whichever board is within 0.8 in height, unless
 		// the shark has bitten it.
-		if(x > firstFootStep && mode == MODE.CLIMBING) {
+		if(x > 0.1f && mode == MODE.CLIMBING) {
 			float y = player.transform.position.y;
 			bool found = false;
 			for(int i = 0; i < numberOfBoards; i++) {
@@ -440,7 +440,7 @@ public class Diving : MonoBehaviour {
 		diveNumberText.text = string.Empty+Mathf.Min(maxDives,diveNumber)+"/"+maxDives;
 		if(diveNumber > maxDives) {
 			// Fraction of the best possible total, 50 points per dive.
-			float scale = (((float)totalScore)/((float)(maxDives*50)));
+			float scale = (((float)totalScore)/(maxDives*50));
 			Transitions.NextRace(scale);
 
 			return;

@@ -25,6 +25,6 @@ public class FollowAll : MonoBehaviour
     {
         // Unlike Follow, this tracks all three axes.
         Vector3 pos = owner.transform.position + offset;
-		transform.position = pos;;
+		transform.position = pos;
     }
 }

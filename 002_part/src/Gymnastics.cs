@@ -350,13 +350,13 @@ public class Gymnastics : MonoBehaviour
     {
         float size = 9;
         float dist = 12;
-        int num = 16;
+        int headingCount = 16;
         
 
         // Angle from last one
-        float a = UnityEngine.Random.Range(0, num) * 2 * Mathf.PI / num;
+        float a = UnityEngine.Random.Range(0, headingCount) * 2 * Mathf.PI / headingCount;
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < headingCount; i++)
         {
 
             // Tries 16 headings 12 units from the previous flag, starting at a random one, and
@@ -372,7 +372,7 @@ public class Gymnastics : MonoBehaviour
                     break;
                 }
             }
-            a += 2 * Mathf.PI / num;
+            a += 2 * Mathf.PI / headingCount;
         }
 
         // Allow for (0,0,0) and the inital destination.

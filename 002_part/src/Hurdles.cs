@@ -92,11 +92,11 @@ public class Hurdles : MonoBehaviour {
         }
         // Swaps places with the giraffe slot so the custom character starts on the giraffe's mark.
         if(Globals.customCharacter) {
-            int cat = Globals.GIRAFFE;
-            Vector3 p = players[cat].transform.position;
-            Quaternion r = players[cat].transform.rotation;
-            players[cat].transform.position = players[yourID].transform.position;
-            players[cat].transform.rotation = players[yourID].transform.rotation;
+            int giraffe = Globals.GIRAFFE;
+            Vector3 p = players[giraffe].transform.position;
+            Quaternion r = players[giraffe].transform.rotation;
+            players[giraffe].transform.position = players[yourID].transform.position;
+            players[giraffe].transform.rotation = players[yourID].transform.rotation;
             players[yourID].transform.position = p;
             players[yourID].transform.rotation = r;
         }
@@ -148,9 +148,9 @@ public class Hurdles : MonoBehaviour {
     }
 
     void EndLevel() {
-        float fraction=20f;
+        float maxHits=20f;
         // Rating falls linearly with hits: 0 hits gives 1, 5 hits gives 0.75, 20 or more gives 0.
-        float rating = Mathf.Clamp((fraction - hitThing)/fraction, 0f, 1f);
+        float rating = Mathf.Clamp((maxHits - hitThing)/maxHits, 0f, 1f);
         Transitions.NextRace(rating);
     }
 
@@ -195,7 +195,7 @@ public class Hurdles : MonoBehaviour {
             float t = yourAnims["running"].normalizedTime%1f;
             if((t>=firstFootStep && lastTimeOfClip<firstFootStep) || (t>=secondFootStep && lastTimeOfClip<secondFootStep)) {
                 // Pitch varies by up to ±10% so repeated steps do not sound identical.
-                GetComponents<AudioSource>()[1].pitch=1f+Random.Range(-1f,1f)*firstFootStep;
+                GetComponents<AudioSource>()[1].pitch=1f+Random.Range(-1f,1f)*0.1f;
                 GetComponents<AudioSource>()[1].PlayOneShot(footstep);
             }
         }
@@ -229,7 +229,7 @@ public class Hurdles : MonoBehaviour {
                 // Initial lift of 0.25 per step against gravity of 1 × step time.
                 velY=0.25f;
                 SetMode(MODE.JUMPING);
-                GetComponents<AudioSource>()[2].pitch = 1f+firstFootStep*Random.Range(-1f,1f);
+                GetComponents<AudioSource>()[2].pitch = 1f+0.1f*Random.Range(-1f,1f);
                 GetComponents<AudioSource>()[2].Play();
                 if(yourAnims["jump_over"]) {
                     yourAnims.CrossFade("jump_over");

@@ -31,9 +31,9 @@ public class KingCrocDance : MonoBehaviour {
             animals[your].transform.position = swap;
             kingCroc.transform.eulerAngles = new Vector3(0,0,0);
              animals[your].transform.eulerAngles = new Vector3(0,180,0);
-            GameObject cat = animals[your];
+            GameObject yourAnimal = animals[your];
             animals[your] = kingCroc;
-            kingCroc = cat;
+            kingCroc = yourAnimal;
         }
         // Assumes six animals, each with a "driver" child.
         for(int a=0; a<6; a++) {

@@ -31,7 +31,7 @@ public class Language : MonoBehaviour {
         options = new string[Globals.localLanguages.Length-1];
         for(int a=0; a<options.Length; a++) {
 		    options[a] = Globals.localLanguages[a];
-            Button button = Instantiate(buttonPrefab) as Button;
+            Button button = Instantiate(buttonPrefab);
             button.name = "Language Button";
             button.GetComponentInChildren<Text>().text = options[a];
             // Copies the loop index so each listener keeps its own value instead of the final one.

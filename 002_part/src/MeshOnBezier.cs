@@ -126,7 +126,7 @@ public class MeshOnBezier : MonoBehaviour {
 				float yPosition = vertices [i].y * height;
 
 				//get position along the road section 
-				float t = ((float)vertices [i].z - min) / (max - min);
+				float t = (vertices [i].z - min) / (max - min);
 
 				//update the vertex position to be on the bezier curve
 				Vector3 tangent = BezierTangent(C0, C1, C2, C3, t).normalized;

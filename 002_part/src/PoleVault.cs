@@ -261,12 +261,12 @@ public class PoleVault : MonoBehaviour {
     void SetBend()
     {
         float distance = GetPoleDistance();
-        float delta = ((straightDistance - distance) / (straightDistance - bentDistance)) * 100;
-        pole.GetComponent<SkinnedMeshRenderer>().SetBlendShapeWeight(0, delta);
+        float bendPercent = ((straightDistance - distance) / (straightDistance - bentDistance)) * 100;
+        pole.GetComponent<SkinnedMeshRenderer>().SetBlendShapeWeight(0, bendPercent);
 
         // At 50% bend the run speed turns into lift: velX 8 gives velY 6.4 and velX 4, and gravity
         // is switched off.
-        if (mode == MODE.BENDING && delta >= 50)
+        if (mode == MODE.BENDING && bendPercent >= 50)
         {
             mode = MODE.JUMPING;
             velY = (velX / 2.5f) * 2;
@@ -276,7 +276,7 @@ public class PoleVault : MonoBehaviour {
 
         // Once the pole straightens, it is left behind in world space and the player falls under
         // gravity of 10.
-        if (mode == MODE.JUMPING && delta <= 0)
+        if (mode == MODE.JUMPING && bendPercent <= 0)
         {
             polePivot.transform.SetParent(null, true);
 
@@ -320,7 +320,7 @@ public class PoleVault : MonoBehaviour {
 
         if (velY < 0)
         {
-            if (lastPos.y < floorY + firstFootStep)
+            if (lastPos.y < floorY + 0.1f)
             {
                 velY = 0;
                
@@ -334,8 +334,8 @@ public class PoleVault : MonoBehaviour {
 
         if (mode == MODE.JUMPING || mode == MODE.BENDING)
         {
-            Vector3 delta2 = poleOnGround - polePivot.transform.position;
-            float a = Mathf.Atan2(delta2.y, delta2.x) * (180 / Mathf.PI);
+            Vector3 pivotToGround = poleOnGround - polePivot.transform.position;
+            float a = Mathf.Atan2(pivotToGround.y, pivotToGround.x) * (180 / Mathf.PI);
             polePivot.transform.localEulerAngles = new Vector3(0, -90, a - 90);
 
             SetBend();
@@ -392,11 +392,11 @@ public class PoleVault : MonoBehaviour {
 
                 mode = MODE.BENDING;
 
-                Vector3 delta2 = endOfPole.transform.position - polePivot.transform.position;
+                Vector3 pivotToTip = endOfPole.transform.position - polePivot.transform.position;
 
                 // Extends the line from pivot to tip down to y = 0 to find where the pole meets
                 // the ground.
-                poleOnGround = polePivot.transform.position - (polePivot.transform.position.y / (delta2.y)) * delta2;
+                poleOnGround = polePivot.transform.position - (polePivot.transform.position.y / (pivotToTip.y)) * pivotToTip;
 
                 GameObject g = GameObject.CreatePrimitive(PrimitiveType.Cube);
                 g.transform.localScale = Vector3.one * .1f;

@@ -9,11 +9,6 @@ public class RandomColors : MonoBehaviour
 
     Color[] colors = new Color[] { Color.red, Color.yellow, Color.green, Color.blue, Color.cyan, Color.magenta };
 
-    public RandomColors()
-    {
-
-    }
-
     void Start()
     {
         // Objects farther from the origin start later: at (4,4) the first switch is delayed by 1

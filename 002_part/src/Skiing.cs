@@ -56,9 +56,9 @@ public class Skiing : MonoBehaviour {
     public Vector3 slopeVector;
 
 	/// <summary>
-	/// Index into players for the controlled animal: 3 unless a custom character is chosen.
+	/// Index into players for the controlled animal: the elephant's unless a custom character is chosen.
 	/// </summary>
-	private int playerID = 3;
+	private int playerID = Globals.ELEPHANT;
 
 	private float slopeAngle = Mathf.PI/6;
 
@@ -134,12 +134,12 @@ public class Skiing : MonoBehaviour {
     void Setup() {
         float dist = -10.0f;
 
-        int square = 40;
+        int slotCount = 40;
 
         float lastX = 0;
         float thisX = 0;
 
-        int numTrees2 = 700;
+        int treeTries = 700;
 
         int numDiamond = 0;
 
@@ -148,12 +148,12 @@ public class Skiing : MonoBehaviour {
         float max = 3f;
         // Even slots are gates, odd slots alternate between a diamond (i mod 4 = 1) and a ramp (i
         // mod 4 = 3), and slot 39 is the finish flag. Slots lie 8 to 11 units apart.
-        for (int i=0;i<square;i++) {
+        for (int i=0;i<slotCount;i++) {
             string type = "";
             dist += Random.Range(8f,11f);
 
             GameObject obj = null;
-            if (i==square-1) {
+            if (i==slotCount-1) {
                 
             finishFlag = obj = Instantiate(endFlag);
             } else  if (i%2==1) {
@@ -187,7 +187,7 @@ public class Skiing : MonoBehaviour {
 
             obj.transform.position = 1*slopeVector*dist + Vector3.right*thisX;
 
-            if (i==square-1) {
+            if (i==slotCount-1) {
                 obj.transform.localScale = Vector3.one*0.3f;
                 obj.transform.position = obj.transform.position + Vector3.up*2;
             }
@@ -213,7 +213,7 @@ public class Skiing : MonoBehaviour {
        
         // Of 700 tries, only those with |x| over 5 place a tree, so the centre lane stays clear;
         // distance advances only when a tree is placed.
-        for (int i=0;i<numTrees2;i++) {
+        for (int i=0;i<treeTries;i++) {
             float xval = Random.Range(-20f,20f);
             if (Mathf.Abs(xval)> 5) {
             dist += Random.Range(0.5f,1);
@@ -253,15 +253,15 @@ public class Skiing : MonoBehaviour {
 
         // Both the ball's real velocity and the intended direction force2 are measured as angles
         // from straight up, and the smaller angle tilts both skis.
-        Vector3 force = rbody.velocity;
+        Vector3 velocity = rbody.velocity;
 
         
         var force2 = ((velX)*Vector3.right + slopeVector).normalized*1.5f*speed*Time.fixedDeltaTime;
 
-        var orig = Mathf.Atan2(Mathf.Sqrt(force2.z*force2.z+force2.x*force2.x),force2.y)*Mathf.Rad2Deg;
-        var push = Mathf.Atan2(Mathf.Sqrt(force.z*force.z+force.x*force.x),force.y)*Mathf.Rad2Deg;
+        var intendedAngle = Mathf.Atan2(Mathf.Sqrt(force2.z*force2.z+force2.x*force2.x),force2.y)*Mathf.Rad2Deg;
+        var velocityAngle = Mathf.Atan2(Mathf.Sqrt(velocity.z*velocity.z+velocity.x*velocity.x),velocity.y)*Mathf.Rad2Deg;
 
-        var rot = Mathf.Min(orig,push);
+        var rot = Mathf.Min(intendedAngle,velocityAngle);
 
         ski1.transform.localEulerAngles = new Vector3(85+rot,-90,90);
         ski2.transform.localEulerAngles = new Vector3(85+rot,-90,90);

@@ -9,7 +9,7 @@ public class SnappingCroc : MonoBehaviour {
 	float lastTimeOfClip;
 
 	void Start () {
-		anim = GetComponent <Animation>();;
+		anim = GetComponent <Animation>();
 	}
 
 	void Update () {

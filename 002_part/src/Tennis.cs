@@ -349,14 +349,14 @@ public class Tennis : MonoBehaviour {
 		float zLimit = 6.7f;
 		// Negative local z is your half and non-negative is the opponent's, so every bounce falls
 		// on exactly one side.
-		bool side1  = ballInCourt.z<0;
-		bool side2 = ballInCourt.z>=0;
+		bool yourSide  = ballInCourt.z<0;
+		bool oponentSide = ballInCourt.z>=0;
 	
-		if (side1) 
+		if (yourSide) 
 		{
 			Debug.Log ("YOU "+Time.time+"\n");
 		}
-		if (side2)
+		if (oponentSide)
 		{
 			Debug.Log ("OPONENT "+Time.time+"\n");
 		}
@@ -364,7 +364,7 @@ public class Tennis : MonoBehaviour {
 		// The court is inside |x| <= 4.3 and |z| <= 6.7, in the ball parent's local space.
 		bool inside = (Mathf.Abs(ballInCourt.z) <= zLimit && Mathf.Abs(ballInCourt.x) <= xLimit);
 		
-		if (side2) 
+		if (oponentSide) 
 		{
 			bounceOponentSide++;
 			if (bounceOponentSide ==1) 
@@ -373,7 +373,7 @@ public class Tennis : MonoBehaviour {
 			}
 		}
 
-		if (side1) 
+		if (yourSide) 
 		{
 			bounceYourSide++;
 			if (bounceYourSide == 1) 
@@ -397,7 +397,7 @@ public class Tennis : MonoBehaviour {
 
 			OponentPoint();
 		}else
-		if (bounceOponentSide >=2 && side2 && Time.time-firstBounceTime>0.5f) 
+		if (bounceOponentSide >=2 && oponentSide && Time.time-firstBounceTime>0.5f) 
 		{
 			Debug.Log ("Two bounces my side");		
 			// Each point passes the serve to the other side (WhoToServe), so the text names the
@@ -407,7 +407,7 @@ public class Tennis : MonoBehaviour {
 
 			YourPoint();
 		}else
-		if (bounceYourSide >=2 && side1 && Time.time-firstBounceTime>0.5f) 
+		if (bounceYourSide >=2 && yourSide && Time.time-firstBounceTime>0.5f) 
 		{
 			Debug.Log ("Two bounces your side");	
 			infoText.text = "My point! " + (playerToServe == 0 ? "My Serve" : "Your Serve");
@@ -416,7 +416,7 @@ public class Tennis : MonoBehaviour {
 	
 			OponentPoint();
 		}  else 
-		if (side1 && !inside) 
+		if (yourSide && !inside) 
 		{
 			Debug.Log ("Out! Your half");
 			outYourHalf = true;
@@ -424,7 +424,7 @@ public class Tennis : MonoBehaviour {
 			PlayAtVolume2 (beep, 1.0f, 1.5f);
 		} 
 		else
-		if (side2 && !inside) 
+		if (oponentSide && !inside) 
 		{
 			Debug.Log ("Out! Oponent half");
 			outOponentHalf = true;

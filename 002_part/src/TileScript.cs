@@ -19,7 +19,7 @@ public class TileScript : MonoBehaviour {
 		// Works on a copy of the material so the tiling scale stays per object and does not change
 		// the shared asset. The copy is made once and reused on later draws.
 		if (aMat == null) aMat = new Material(GetComponent<Renderer>().sharedMaterial);
-		GetComponent<Renderer>().sharedMaterial = null;;
+		GetComponent<Renderer>().sharedMaterial = null;
 		aMat.mainTextureScale =  new Vector2(transform.localScale.x*SX,1);
 		GetComponent<Renderer>().sharedMaterial = aMat;
 

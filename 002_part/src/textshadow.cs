@@ -34,7 +34,7 @@ public class textshadow : MonoBehaviour {
 		for (int i = 0; i < offsets.Length ; i++) {
 			// Cloning copies this script as well. noShadow runs before the clone's Start, so the
 			// copies do not make shadows of their own.
-			shadow[i] = (GameObject) GameObject.Instantiate (gameObject);
+			shadow[i] = GameObject.Instantiate (gameObject);
 			shadow[i].GetComponent<textshadow>().noShadow ();
 			shadow[i].transform.position 	= transform.position+offsets[i];
 			shadow[i].transform.rotation 	= transform.rotation;

@@ -16,7 +16,7 @@ public class throb : MonoBehaviour {
 		float deltaTime = Time.time - startTime;
 		// sin² keeps the scale between 1 and 1+amount. It completes one pulse every 1/speed
 		// seconds.
-		float ofs = 1 + Mathf.Pow (Mathf.Sin (deltaTime * speed * 3.1415927f), 2) * amount;
+		float ofs = 1 + Mathf.Pow (Mathf.Sin (deltaTime * speed * Mathf.PI), 2) * amount;
 		transform.localScale = originalScale * ofs;
 	}
 }

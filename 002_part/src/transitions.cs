@@ -43,7 +43,7 @@ public class Transitions : MonoBehaviour
 		    float height = 2f * camera.orthographicSize / transform.localScale.x; //get height of a non-scaled 2-unit quad
 		    // Width follows the screen aspect ratio. For example, 1920x1080 with height 2 gives a
 		    // width of about 3.56.
-		    quad.transform.localScale = new Vector2 (((float)Screen.width * height) / (float)Screen.height, height);
+		    quad.transform.localScale = new Vector2 ((Screen.width * height) / Screen.height, height);
 	   }
 
         // The static instance lets GotoLevel start the coroutine on whichever Transitions object

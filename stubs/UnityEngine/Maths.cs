@@ -476,7 +476,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
-        public const float Rad2Deg = 360f / (PI * 2f);
+        public const float Rad2Deg = 1f / Deg2Rad;
         public const float Deg2Rad = PI * 2f / 360f;
 
         public static float Abs(float f) => Math.Abs(f);
