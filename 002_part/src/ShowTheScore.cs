@@ -62,11 +62,11 @@ public class ShowTheScore : MonoBehaviour {
         // With a custom character, the giraffe and the shown animal swap positions and rotations.
         if (Globals.customCharacter) {
             
-            int t = Globals.GIRAFFE;
-            var position1 = players[t].transform.position;
-            var rotation1 = players[t].transform.rotation;
-            players[t].transform.position = players[you].transform.position;
-            players[t].transform.rotation = players[you].transform.rotation;
+            int giraffe = Globals.GIRAFFE;
+            var position1 = players[giraffe].transform.position;
+            var rotation1 = players[giraffe].transform.rotation;
+            players[giraffe].transform.position = players[you].transform.position;
+            players[giraffe].transform.rotation = players[you].transform.rotation;
             players[you].transform.position = position1;
             players[you].transform.rotation = rotation1;
         }

@@ -102,11 +102,11 @@ public class Skiing : MonoBehaviour {
 
 
 		if (Globals.customCharacter) {
-			int t = Globals.ELEPHANT;
-			var position1 = players[t].transform.position;
-			var rotation1 = players[t].transform.rotation;
-			players[t].transform.position = players[playerID].transform.position;
-			players[t].transform.rotation = players[playerID].transform.rotation;
+			int elephant = Globals.ELEPHANT;
+			var position1 = players[elephant].transform.position;
+			var rotation1 = players[elephant].transform.rotation;
+			players[elephant].transform.position = players[playerID].transform.position;
+			players[elephant].transform.rotation = players[playerID].transform.rotation;
 			players[playerID].transform.position = position1;
 			players[playerID].transform.rotation = rotation1;
 		}

@@ -608,8 +608,8 @@ public class Tennis : MonoBehaviour {
 		
 				// Maps the score gap to 0..1. Example: 5-2 with MAX_SCORE 5 gives (3+5)/10 = 0.8,
 				// and a 5-0 win gives 1.0.
-				float bt = (scoreYou-scoreOponent + MAX_SCORE*1.0f)/(2*MAX_SCORE);
-				Transitions.NextRace(bt);
+				float rating = (scoreYou-scoreOponent + MAX_SCORE*1.0f)/(2*MAX_SCORE);
+				Transitions.NextRace(rating);
 			}
 		}
 	}
